@@ -1,0 +1,27 @@
+using LauncherCoreLibrary.Services;
+using Prism.Ioc;
+using Prism.Modularity;
+
+namespace SeldaBex.Modules.Authorizaton
+{
+    /// <summary>
+    /// Модуль авторизации.
+    /// </summary>
+    public partial class AuthorizatonModule : IModule
+    {
+        /// <summary>
+        /// This field is never assigned in the code shown here, so OnInitialized cannot rely on it
+        /// holding a service.
+        /// </summary>
+        private IPrepareService _prepareService;
+
+        /// <summary>
+        /// Вызывается после инициализации модуля.
+        /// </summary>
+        /// <param name="containerProvider">Провайдер контейнера зависимостей.</param>
+        public void OnInitialized(IContainerProvider containerProvider)
+        {
+            
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace SeldaBex.Modules.Authorizaton.ViewModels.Errors
+{
+    /// <summary>
+    /// Ошибка, возникающая при попытке войти на устройстве которое было удалено из списка доверительных.
+    /// </summary>
+    public class DeviceForbiddenError : Error
+    {
+    }
+}

@@ -1,0 +1,19 @@
+using SeldaBex.Modules.GameTariffication.Services;
+using SeldaBex.Modules.GameTariffication.ViewModels;
+using LauncherCoreLibrary.Attributes;
+using Prism.Ioc;
+using Prism.Modularity;
+
+namespace SeldaBex.Modules.GameTariffication
+{
+    [Module(AlwaysLoad = true)]
+    public class GameTarifficationModule : IModule
+    {
+        public void OnInitialized(IContainerProvider containerProvider)
+        {
+            containerProvider.Resolve<SessionsManager>();
+            containerProvider.Resolve<SessionsBalanceDegreeService>();
+            containerProvider.Resolve<UploadSessionsService>();
+        }
+    }
+}

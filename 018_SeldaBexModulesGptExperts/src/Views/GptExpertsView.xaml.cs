@@ -1,0 +1,13 @@
+using System.Windows.Controls;
+
+namespace SeldaBex.Modules.GptExperts.Views
+{
+    public partial class GptExpertsView : UserControl
+    {
+        public GptExpertsView()
+        {
+            // Loads the XAML layout, an empty Grid; without this call the control has no content.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,48 @@
+using System;
+using Serilog;
+using Downloader;
+using LauncherCoreLibrary.Services.SelfUpdating;
+using System.IO;
+using System.ComponentModel;
+using Prism.Regions;
+
+namespace SeldaBex.Modules.SelfUpdating.Models
+{
+    public class HttpUpdateDownloader : IUpdateDownloader
+    {
+        public event EventHandler ProgressChanged;
+
+        public double ProgessPercentage { get; private set; }
+        public double Speed { get; private set; }
+        public bool IsCompleted { get; private set; }
+
+        public string DownloadPackage(string packageLink)
+        {
+            ProgessPercentage = 0;
+            Speed = 0;
+            IsCompleted = false;
+
+            var tempPath = Path.GetTempFileName();
+
+            using (var ds = new DownloadService())
+            {
+                ds.DownloadFileCompleted += Ds_DownloadFileCompleted;
+                ds.DownloadProgressChanged += Ds_DownloadProgressChanged;
+                ds.DownloadFileTaskAsync(packageLink, tempPath).Wait();
+                return tempPath;
+            }
+        }
+
+        private void Ds_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
+        {
+            ProgessPercentage = e.ProgressPercentage;
+            Speed = e.AverageBytesPerSecondSpeed;
+            ProgressChanged?.Invoke(sender, e);
+        }
+
+        private void Ds_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
+        {
+            IsCompleted = true;
+        }
+    }
+}

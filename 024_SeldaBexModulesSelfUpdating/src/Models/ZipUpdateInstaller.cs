@@ -1,0 +1,64 @@
+using ICSharpCode.SharpZipLib.Zip;
+using LauncherCoreLibrary.Services.SelfUpdating;
+using System.IO;
+
+namespace SeldaBex.Modules.SelfUpdating.Models
+{
+    public class ZipUpdateInstaller : IUpdateInstaller
+    {
+        private const string OldDir = "Old";
+
+        public void InstallUpdate(string packagePath, string targetDirectory)
+        {
+            FastZip fz = new FastZip();
+
+            var oldDir = CreateOldDir(targetDirectory);
+
+            FastZip.ConfirmOverwriteDelegate confirmOverrideDelegate = 
+                f => ConfirmDelegate(f, oldDir, targetDirectory);
+
+            fz.ExtractZip(packagePath, targetDirectory, FastZip.Overwrite.Prompt, confirmOverrideDelegate, 
+                null, null, true, true);
+        }
+
+        private static string CreateOldDir(string targetDirectory)
+        {
+            var oldDir = Path.Combine(targetDirectory, OldDir);
+
+            if (!Directory.Exists(oldDir))
+            {
+                Directory.CreateDirectory(oldDir);
+            }
+            else
+            {
+                try
+                {
+                    Directory.Delete(oldDir, true);
+                    return CreateOldDir(targetDirectory);
+                }
+                catch (System.Exception)
+                {
+                    return CreateOldDir(targetDirectory);
+                }
+            }
+
+            return oldDir;
+        }
+
+        private static bool ConfirmDelegate(string f, string oldDir, string targetDirectory)
+        {
+            var relative = Path.GetRelativePath(targetDirectory, f);
+            var dest = Path.Combine(oldDir, relative);
+
+            var destDirectory = Path.GetDirectoryName(dest);
+
+            if (!Directory.Exists(destDirectory))
+            {
+                Directory.CreateDirectory(destDirectory);
+            }
+
+            File.Move(f, dest);
+            return true;
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using Prism.Ioc;
+using Prism.Modularity;
+using SeldaBex.Modules.Statistics.Views;
+using SeldaBex.Modules.Statistics.ViewModels;
+
+namespace SeldaBex.Modules.Statistics
+{
+    /// <summary>
+    /// Statistics module that registers the statistics view for navigation
+    /// </summary>
+    public class StatisticsModule : IModule
+    {
+        /// <summary>
+        /// Nothing to do once the container is ready, since the module only contributes a
+        /// navigation registration and holds no state.
+        /// </summary>
+        public void OnInitialized(IContainerProvider containerProvider)
+        {
+        }
+
+        public void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            // Register views and view models for navigation
+            containerRegistry.RegisterForNavigation<StatisticsView, StatisticsViewModel>();
+        }
+    }
+}

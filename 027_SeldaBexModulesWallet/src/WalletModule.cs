@@ -1,0 +1,19 @@
+using SeldaBex.Infrastructure;
+using SeldaBex.Modules.Wallet.Services;
+using LauncherCoreLibrary.Services;
+using Prism.Ioc;
+using Prism.Modularity;
+using WalletServices = LauncherCoreLibrary.Services.Wallet;
+using WalletViewModelNamespace = SeldaBex.Modules.Wallet.ViewModels;
+
+namespace SeldaBex.Modules.Wallet
+{
+    public partial class WalletModule : IModule
+    {
+        public void OnInitialized(IContainerProvider containerProvider)
+        {
+            // Resolve the payment activation service to trigger its subscription to authorization events
+            containerProvider.Resolve<IPaymentKeyActivationService>();
+        }
+    }
+}
