@@ -13,5 +13,11 @@ namespace SeldaBex.Modules.Accounts
         public void OnInitialized(IContainerProvider containerProvider)
         {
         }
+
+        public void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            // One account and one help panel state for the whole launcher.
+            containerRegistry.RegisterSingleton<AccountService>();
+        }
     }
 }

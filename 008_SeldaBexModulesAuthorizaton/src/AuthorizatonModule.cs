@@ -1,4 +1,6 @@
 using LauncherCoreLibrary.Services;
+using SeldaBex.Modules.Authorizaton.ViewModels;
+using SeldaBex.Modules.Authorizaton.Views;
 using Prism.Ioc;
 using Prism.Modularity;
 
@@ -22,6 +24,11 @@ namespace SeldaBex.Modules.Authorizaton
         public void OnInitialized(IContainerProvider containerProvider)
         {
             
+        }
+
+        public void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.RegisterForNavigation<AuthorizationView, AuthorizationViewModel>();
         }
     }
 }

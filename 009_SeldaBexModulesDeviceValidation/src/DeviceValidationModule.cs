@@ -15,5 +15,11 @@ namespace SeldaBex.Modules.DeviceValidation
         public void OnInitialized(IContainerProvider containerProvider)
         {
         }
+
+        public void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.RegisterSingleton<DeviceValidationService>();
+            containerRegistry.RegisterForNavigation<Views.ValidateDeviceView, ValidateDeviceViewModel>();
+        }
     }
 }

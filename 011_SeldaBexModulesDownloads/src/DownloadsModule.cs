@@ -15,5 +15,11 @@ namespace SeldaBex.Modules.Downloads
         public void OnInitialized(IContainerProvider containerProvider)
         {
         }
+
+        public void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.RegisterSingleton<DownloadsMenuService>();
+            containerRegistry.RegisterForNavigation<DownloadsView, DownloadsViewModel>();
+        }
     }
 }

@@ -1,7 +1,6 @@
 using SeldaBex.Modules.DisplayInfos.Services;
 using SeldaBex.Modules.GameRunning.Models;
 using SeldaBex.Modules.GameRunning.Services;
-using SeldaBex.Modules.ScreenResolutions.Services;
 using SeldaBex.Modules.WebCameras.Services;
 using LauncherCoreLibrary.Services;
 using LauncherCoreLibrary.Services.Impls;

@@ -15,5 +15,14 @@ namespace SeldaBex.Modules.GameTariffication
             containerProvider.Resolve<SessionsBalanceDegreeService>();
             containerProvider.Resolve<UploadSessionsService>();
         }
+
+        public void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.RegisterSingleton<TarifsService>();
+            containerRegistry.RegisterSingleton<UploadSessionsService>();
+            containerRegistry.RegisterSingleton<SessionsManager>();
+            containerRegistry.RegisterSingleton<SessionsBalanceDegreeService>();
+            containerRegistry.RegisterForNavigation<Views.SessionsGrid, SessionsGridViewModel>();
+        }
     }
 }

@@ -14,5 +14,10 @@ namespace SeldaBex.Modules.GptExperts
         public void OnInitialized(IContainerProvider containerProvider)
         {
         }
+
+        public void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.RegisterSingleton<Services.GptExpertsService>();
+        }
     }
 }

@@ -75,5 +75,10 @@ namespace SeldaBex.Modules.Launcher
                 });
             });
         }
+
+        public void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.RegisterForNavigation<LauncherView>();
+        }
     }
 }

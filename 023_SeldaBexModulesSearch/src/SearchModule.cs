@@ -6,13 +6,19 @@ using Prism.Modularity;
 namespace SeldaBex.Modules.Search
 {
     /// <summary>
-    /// Registers no types; OnInitialized is empty, so the module adds nothing to the container at
-    /// startup.
+    /// Registers the search service and the search panel's view model; OnInitialized is empty.
     /// </summary>
     public class SearchModule : IModule
     {
         public void OnInitialized(IContainerProvider containerProvider)
         {
+        }
+
+        public void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            // One search string and one tag list, shared by the games list and its search panel.
+            containerRegistry.RegisterSingleton<LauncherCoreLibrary.Services.ISearchService, SearchService>();
+            containerRegistry.RegisterSingleton<SearchViewModel>();
         }
     }
 }

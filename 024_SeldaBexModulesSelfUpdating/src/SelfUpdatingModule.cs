@@ -30,5 +30,15 @@ namespace SeldaBex.Modules.SelfUpdating
                 _regionManager.RequestNavigate("Main", "SelfUpdateView");
             }));
         }
+
+        public void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.RegisterSingleton<IUpdater, Models.AppUpdater>();
+            containerRegistry.RegisterSingleton<ILocalInfoProvider, Models.DefaultLocalInfoProvider>();
+            // One downloader, so the update view shows the progress of the download the updater runs.
+            containerRegistry.RegisterSingleton<IUpdateDownloader, Models.HttpUpdateDownloader>();
+            containerRegistry.RegisterSingleton<IUpdateInstaller, Models.ZipUpdateInstaller>();
+            containerRegistry.RegisterForNavigation<Views.SelfUpdateView, ViewModels.SelfUpdateViewModel>();
+        }
     }
 }

@@ -13,4 +13,8 @@ public partial class UserInfoModule : IModule {
     /// Prism calls this after the module's types are registered; nothing further runs at startup.
     /// </summary>
     public void OnInitialized(IContainerProvider containerProvider) { }
+
+    public void RegisterTypes(IContainerRegistry containerRegistry) {
+        containerRegistry.RegisterSingleton<UserInfoService>();
+    }
 }

@@ -15,5 +15,16 @@ namespace SeldaBex.Modules.Wallet
             // Resolve the payment activation service to trigger its subscription to authorization events
             containerProvider.Resolve<IPaymentKeyActivationService>();
         }
+
+        public void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.RegisterSingleton<WalletServices.IWalletService, LocalWalletService>();
+            containerRegistry.RegisterSingleton<IPaymentKeyActivationService, PaymentKeyActivationService>();
+            containerRegistry.RegisterSingleton<IGamesKeyActivationService, GamesKeyActivationService>();
+            containerRegistry.RegisterSingleton<RestartService>();
+            // One wallet screen, whose back request the launcher view model listens to.
+            containerRegistry.RegisterSingleton<WalletViewModelNamespace.WalletViewModel>();
+            containerRegistry.RegisterForNavigation<Views.WalletView, WalletViewModelNamespace.WalletViewModel>();
+        }
     }
 }

@@ -33,6 +33,10 @@ namespace ApiSeldaBex.Entities.Responses
         /// The explicit 6 leaves the value 5 unused. Keep the numbers stable because they may be
         /// serialized.
         /// </summary>
-        DeviceBlocked = 6
+        DeviceBlocked = 6,
+        /// <summary>
+        /// Client-side only: the server could not be reached, so no answer came.
+        /// </summary>
+        ServerUnavailableError = 7
     }
 }

@@ -2,9 +2,7 @@ using ApiSeldaBex.Entities;
 using ApiSeldaBex.Entities.Configs;
 using ApiSeldaBex.Entities.KeyActivationResults.Abstractions;
 using ApiSeldaBex.Entities.KeyActivationResults.Enums;
-using ApiSeldaBex.Entities.Requests;
 using ApiSeldaBex.Entities.Responses;
-using LauncherCoreLibrary.Helpers;
 using LauncherCoreLibrary.Services;
 using LauncherCoreLibrary.Services.SelfUpdating;
 using Newtonsoft.Json;
@@ -251,7 +249,7 @@ namespace SeldaBex.Modules.Api.Services
             if (!IsInternetAvailable)
             {
                 Log.Information("Internet is NOT available. Skipping ActivateKey.");
-                return new KeyActivationBase() { ResultType = KeyActivationResultType.ConnectionError, ErrorMessage = "No internet connection", Key = key};
+                return new KeyActivationBase() { ResultType = KeyActivationResultType.NetworkError, ErrorMessage = "No internet connection", Key = key};
             }
 
             var request = new RestRequest($"activations/{key}");
@@ -259,7 +257,7 @@ namespace SeldaBex.Modules.Api.Services
             // Up to 4 sends in total (first try plus 3 retries).
             var response = SavedHttpRequest(_apiRest, Method.Post, request, $"Sending request for activate key {key}", 3);
             if (response == null)
-                return new KeyActivationBase() { ResultType = KeyActivationResultType.ConnectionError, ErrorMessage = "Response is null", Key = key};
+                return new KeyActivationBase() { ResultType = KeyActivationResultType.NetworkError, ErrorMessage = "Response is null", Key = key};
             var result = JsonConvert.DeserializeObject<KeyActivationBase>(response.Content);
             return result;
         }
@@ -269,7 +267,7 @@ namespace SeldaBex.Modules.Api.Services
             if (!IsInternetAvailable)
             {
                 Log.Information("Internet is NOT available. Skipping ActivateWelcomeKey.");
-                return new KeyActivationBase() { ResultType = KeyActivationResultType.ConnectionError, ErrorMessage = "No internet connection" };
+                return new KeyActivationBase() { ResultType = KeyActivationResultType.NetworkError, ErrorMessage = "No internet connection" };
             }
 
             var request = new RestRequest($"activations/welcome");
@@ -277,7 +275,7 @@ namespace SeldaBex.Modules.Api.Services
             // from the error result returned when the server is offline.
             var response = SavedHttpRequest(_apiRest, Method.Post, request, $"Sending request for activate welcome key", 0);
             if (response == null)
-                return new KeyActivationBase() { ResultType = KeyActivationResultType.ConnectionError, ErrorMessage = "Response is null" };
+                return new KeyActivationBase() { ResultType = KeyActivationResultType.NetworkError, ErrorMessage = "Response is null" };
             if (response.StatusCode == HttpStatusCode.NotFound)
                 return null;
             var result = JsonConvert.DeserializeObject<KeyActivationBase>(response.Content);
@@ -469,17 +467,17 @@ namespace SeldaBex.Modules.Api.Services
             if (!IsInternetAvailable)
             {
                 Log.Information("Internet is NOT available. Skipping ActivateGameKey.");
-                return new ActivateGameResponse().WithError(ActivateGameErrorTypes.GetShopError, "No internet connection");
+                return new ActivateGameResponse().WithError(ActivateGameErrorTypes.Unknown, "No internet connection");
             }
 
             var request = new RestRequest($"GamesActivations");
             request.AddQueryParameter("key", key);
-            // Up to 4 sends; a missing response maps to GetShopError so callers always get an
+            // Up to 4 sends; a missing response maps to Unknown so callers always get an
             // object back.
             var response = SavedHttpRequest(_apiRest, Method.Post, request, $"Sending request for activate key {key}", 3);
 
             if (response == null)
-                return new ActivateGameResponse().WithError(ActivateGameErrorTypes.GetShopError, "Response is null");
+                return new ActivateGameResponse().WithError(ActivateGameErrorTypes.Unknown, "Response is null");
 
             var result = JsonConvert.DeserializeObject<ActivateGameResponse>(response.Content);
             return result;

@@ -67,7 +67,7 @@ namespace SeldaBex.Modules.Api.Services
             };
 
             var response = SavedHttpRequest(_contentRest, Method.Get, request,
-                $"Downloading file from {uri} to {filePath}");
+                $"Downloading file from {uri} to {filePath}", MaxAttemptsCount);
 
             // A null response means the request helper already gave up, so nothing is written.
             if (response == null)

@@ -94,11 +94,11 @@ namespace SeldaBex.Modules.GameNotifies.Services
                 }
 
                 var response = "Pong";
-                if (_hasPong)
+                // A pong named for a game waits for that game's ping.
+                if (_hasPong && (_nextPongGame == null || _nextPongGame.UnicName == unicName))
                 {
                     _hasPong = false;
-                    if (_nextPongGame == null || _nextPongGame.UnicName == unicName)
-                        response = JsonConvert.SerializeObject(_nextPong);
+                    response = JsonConvert.SerializeObject(_nextPong);
                 }
 
                 if (isNewVersion)

@@ -1,6 +1,7 @@
 using ApiSeldaBex.Entities;
 using ApiSeldaBex.Entities.Configs;
 using LauncherCoreLibrary.Attributes;
+using LauncherCoreLibrary.Entities;
 using LauncherCoreLibrary.Services;
 using LauncherCoreLibrary.Services.GameNotifiesServer;
 using LauncherCoreLibrary.Services.InternalTime;

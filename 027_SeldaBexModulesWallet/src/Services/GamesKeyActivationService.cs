@@ -47,7 +47,7 @@ namespace SeldaBex.Modules.Wallet.Services
                 {
                     ErrorMessage = resultActivateKey.ErrorMessage,
                     Key = key,
-                    ResultType = KeyActivationResultType.NotFound
+                    ResultType = KeyActivationResultType.KeyNotFound
                 };
             }
         }

@@ -215,19 +215,19 @@ namespace SeldaBex.Modules.Wallet.ViewModels
                     RefillReport = new RefillReport().WithKey(_activationKeyText).WithStatusSuccess(result.Amount);
                     break;
 
-                case ApiSeldaBex.Entities.KeyActivationResults.Enums.KeyActivationResultType.WrongKeyFormat:
+                case ApiSeldaBex.Entities.KeyActivationResults.Enums.KeyActivationResultType.InvalideKey:
                     RefillReport = new RefillReport().WithKey(_activationKeyText).WithStatus(RefillReportStatus.RerunFailed);
                     break;
 
-                case ApiSeldaBex.Entities.KeyActivationResults.Enums.KeyActivationResultType.AlreadyActivated:
+                case ApiSeldaBex.Entities.KeyActivationResults.Enums.KeyActivationResultType.MaxActivationsReached:
                     RefillReport = new RefillReport().WithKey(_activationKeyText).WithStatus(RefillReportStatus.RerunFailed);
                     break;
 
-                case ApiSeldaBex.Entities.KeyActivationResults.Enums.KeyActivationResultType.NoConnection:
+                case ApiSeldaBex.Entities.KeyActivationResults.Enums.KeyActivationResultType.NetworkError:
                     RefillReport = new RefillReport().WithKey(_activationKeyText).WithStatus(RefillReportStatus.RerunFailed);
                     break;
 
-                case ApiSeldaBex.Entities.KeyActivationResults.Enums.KeyActivationResultType.NotFound:
+                case ApiSeldaBex.Entities.KeyActivationResults.Enums.KeyActivationResultType.KeyNotFound:
                     RefillReport = new RefillReport().WithKey(_activationKeyText).WithStatus(RefillReportStatus.NotFound);
                     break;
 

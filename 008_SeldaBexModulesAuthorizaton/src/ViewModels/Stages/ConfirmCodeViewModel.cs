@@ -160,19 +160,19 @@ namespace SeldaBex.Modules.Authorizaton.ViewModels.Stages
         {
             switch (response.ErrorType)
             {
-                case AuthErrorType.ForbiddenError:
+                case AuthErrorType.UnknownPhone:
                     Error = new UnknownPhoneError();
                     break;
-                case AuthErrorType.DeviceForbiddenError:
+                case AuthErrorType.DeviceBlocked:
                     Error = new DeviceForbiddenError();
                     break;
-                case AuthErrorType.NotFoundError:
+                case AuthErrorType.InvalideCode:
                     Error = new InvalideCodeError();
                     break;
-                case AuthErrorType.UnauthorizedError:
+                case AuthErrorType.UnknownUser:
                     Error = new UnknownPhoneError();
                     break;
-                case AuthErrorType.TooManyRequestsError:
+                case AuthErrorType.DeviceAlreadyRegistered:
                     Error = new DeviceForbiddenError();
                     break;
             }

@@ -1,0 +1,3 @@
+#!/bin/sh
+# stand-in game build
+sleep 1
