@@ -1,4 +1,5 @@
 using LauncherCoreLibrary.Services;
+using SeldaBex.Modules.Authorizaton.Services;
 using SeldaBex.Modules.Authorizaton.ViewModels;
 using SeldaBex.Modules.Authorizaton.Views;
 using Prism.Ioc;
@@ -28,6 +29,7 @@ namespace SeldaBex.Modules.Authorizaton
 
         public void RegisterTypes(IContainerRegistry containerRegistry)
         {
+            containerRegistry.RegisterSingleton<IAuthorizationService, AuthorizationService>();
             containerRegistry.RegisterForNavigation<AuthorizationView, AuthorizationViewModel>();
         }
     }

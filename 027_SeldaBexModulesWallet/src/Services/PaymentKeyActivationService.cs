@@ -28,7 +28,7 @@ namespace SeldaBex.Modules.Wallet.Services
 
         private void OnAuthorized(object sender, string e)
         {
-            
+            ActivateWelcome();
         }
 
 
@@ -42,7 +42,7 @@ namespace SeldaBex.Modules.Wallet.Services
             var result = 
                 _apiService.ActivateWelcomeKey();
 
-            if (result.ResultType == KeyActivationResultType.Success)
+            if (result != null && result.ResultType == KeyActivationResultType.Success)
             {
                 _walletService.ChangeBalance((decimal)result.Amount);
             }

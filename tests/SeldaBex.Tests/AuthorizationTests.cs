@@ -1,0 +1,187 @@
+using System;
+using System.Threading.Tasks;
+using ApiServer;
+using LauncherCoreLibrary.Services;
+using Prism.Regions;
+using SeldaBex.Modules.Api;
+using SeldaBex.Modules.Authorizaton.Services;
+using SeldaBex.Modules.Authorizaton.ViewModels;
+using SeldaBex.Modules.Authorizaton.ViewModels.Errors;
+using SeldaBex.Modules.Authorizaton.ViewModels.Stages;
+using SeldaBex.Modules.DeviceValidation.Services;
+using SeldaBex.Modules.DeviceValidation.ViewModels;
+using Xunit;
+
+namespace SeldaBex.Tests
+{
+    /// <summary>
+    /// Job 3: sign-in by phone and code; job 4: the blocked-device screen.
+    /// </summary>
+    public class AuthorizationTests
+    {
+        private static (TestApp App, RecordingRegionManager Regions, IAuthorizationService Auth, TaskCompletionSource<string> Completed) Start(string apiBaseUri = "http://127.0.0.1:9")
+        {
+            var app = new TestApp(apiBaseUri).With(new ApiModule());
+            // AuthorizatonModule and DeviceValidationModule also register WPF views, which cannot
+            // load here; these are their service registrations.
+            app.Container.RegisterSingleton<IAuthorizationService, AuthorizationService>();
+            app.Container.RegisterSingleton<DeviceValidationService>();
+            var regions = new RecordingRegionManager();
+            app.Container.RegisterInstance<IRegionManager>(regions);
+            var auth = app.Resolve<IAuthorizationService>();
+            var completed = new TaskCompletionSource<string>();
+            auth.Completed += (s, token) => completed.TrySetResult(token);
+            return (app, regions, auth, completed);
+        }
+
+        [Fact]
+        public async Task SignInByPhoneAndCodeSavesTheTokenThatSignsInTheNextStart()
+        {
+            using var server = ApiServerApp.Start("http://127.0.0.1:0", null);
+            var (app, regions, auth, completed) = Start(server.ApiBaseUri);
+            using (app)
+            {
+                auth.BeginAuthorize();
+                await Until.True(() => regions.Navigations.Count == 1);
+                Assert.Equal(("Main", "AuthorizationView"), regions.Navigations[0]);
+
+                var vm = app.Resolve<AuthorizationViewModel>();
+                var login = Assert.IsType<LoginViewModel>(vm.CurrentViewModel);
+                var send = login.SendCodeCommand;
+                login.PhoneNumber = "8 (912) 345-67-89";
+                send.Execute(null);
+                await Until.True(() => vm.CurrentViewModel is ConfirmCodeViewModel);
+                Assert.Equal("device-1", server.LastDeviceInfo.DeviceUnicId);
+                Assert.Equal("Test CPU", server.LastDeviceInfo.CPU);
+
+                ((ConfirmCodeViewModel)vm.CurrentViewModel).Code = "6789";
+                var token = await completed.Task.WaitAsync(TimeSpan.FromSeconds(5));
+                Assert.Contains(token, server.Tokens);
+                Assert.False(auth.IsBlocked);
+
+                var (next, nextRegions, nextAuth, nextCompleted) = Start(server.ApiBaseUri);
+                using (next)
+                {
+                    foreach (var saved in app.Saver.Values)
+                        next.Saver.Values[saved.Key] = saved.Value;
+                    nextAuth.BeginAuthorize();
+                    Assert.Equal(token, await nextCompleted.Task.WaitAsync(TimeSpan.FromSeconds(5)));
+                    Assert.Empty(nextRegions.Navigations);
+                }
+            }
+        }
+
+        [Fact]
+        public async Task SignInErrorsShowOnTheirStage()
+        {
+            using var server = ApiServerApp.Start("http://127.0.0.1:0", null);
+            var (app, _, auth, _) = Start(server.ApiBaseUri);
+            using (app)
+            {
+                var vm = app.Resolve<AuthorizationViewModel>();
+                var login = (LoginViewModel)vm.CurrentViewModel;
+                var send = login.SendCodeCommand;
+                login.PhoneNumber = "9000000000";
+                send.Execute(null);
+                await Until.True(() => !login.IsBusy);
+                Assert.IsType<UnknownPhoneError>(login.Error);
+                Assert.Same(login, vm.CurrentViewModel);
+
+                login.PhoneNumber = "79123456789";
+                send.Execute(null);
+                await Until.True(() => vm.CurrentViewModel is ConfirmCodeViewModel && !login.IsBusy);
+                var confirm = (ConfirmCodeViewModel)vm.CurrentViewModel;
+                confirm.Code = "12-34";
+                await Until.True(() => !confirm.IsBusy);
+                Assert.IsType<InvalideCodeError>(confirm.Error);
+                Assert.Equal("", confirm.Code);
+                Assert.True(confirm.CanWriteCode);
+                Assert.Empty(server.Tokens);
+
+                confirm.BackCommand.Execute(null);
+                server.BlockDevice(app.Device.Id);
+                send.Execute(null);
+                await Until.True(() => !login.IsBusy);
+                Assert.IsType<DeviceForbiddenError>(login.Error);
+                Assert.True(auth.IsBlocked);
+            }
+        }
+
+        [Fact]
+        public async Task SavedTokenTheServerRefusesShowsSignInAndOneItCannotCheckIsKept()
+        {
+            using var server = ApiServerApp.Start("http://127.0.0.1:0", null);
+            var (app, regions, auth, completed) = Start(server.ApiBaseUri);
+            using (app)
+            {
+                app.Saver.Values["token"] = "unknown";
+                auth.BeginAuthorize();
+                await Until.True(() => regions.Navigations.Count == 1);
+                Assert.False(completed.Task.IsCompleted);
+            }
+
+            var (offline, offlineRegions, _, offlineCompleted) = Start();
+            using (offline)
+            {
+                offline.Saver.Values["token"] = "kept";
+                offline.Resolve<IAuthorizationService>().BeginAuthorize();
+                Assert.Equal("kept", await offlineCompleted.Task.WaitAsync(TimeSpan.FromSeconds(5)));
+                Assert.Empty(offlineRegions.Navigations);
+            }
+        }
+
+        [Fact]
+        public async Task BlockedDeviceScreenShowsTheDevice()
+        {
+            using var server = ApiServerApp.Start("http://127.0.0.1:0", null);
+            var (app, regions, auth, completed) = Start(server.ApiBaseUri);
+            using (app)
+            {
+                server.AddToken("issued", app.Device.Id);
+                server.BlockDevice(app.Device.Id);
+                app.Saver.Values["token"] = "issued";
+                auth.BeginAuthorize();
+                Assert.Equal("issued", await completed.Task.WaitAsync(TimeSpan.FromSeconds(5)));
+                Assert.True(auth.IsBlocked);
+                Assert.Empty(regions.Navigations);
+
+                var vm = app.Resolve<ValidateDeviceViewModel>();
+                vm.OnNavigatedTo(null);
+                Assert.True(vm.IsBlocked);
+                Assert.Contains("ID: device-1", vm.DeviceInfo);
+                Assert.Contains("CPU: Test CPU", vm.DeviceInfo);
+            }
+        }
+
+        [Fact]
+        public async Task DeviceValidationAnswersWhatTheServerKnowsAndTrueOffline()
+        {
+            using var server = ApiServerApp.Start("http://127.0.0.1:0", null);
+            using (var app = new TestApp(server.ApiBaseUri).With(new ApiModule()))
+            {
+                var validation = app.Resolve<DeviceValidationService>();
+                Assert.True(await validation.Validate());
+                server.BlockDevice(app.Device.Id);
+                Assert.False(await validation.Validate());
+            }
+            using (var offline = new TestApp().With(new ApiModule()))
+                Assert.True(await offline.Resolve<DeviceValidationService>().Validate());
+        }
+    }
+
+    /// <summary>
+    /// Waits for work the view models run on pool threads.
+    /// </summary>
+    internal static class Until
+    {
+        public static async Task True(Func<bool> condition)
+        {
+            var deadline = DateTime.Now.AddSeconds(5);
+            while (!condition())
+            {
+                Assert.True(DateTime.Now < deadline, "timed out");
+                await Task.Delay(20);
+            }
+        }
+    }
+}

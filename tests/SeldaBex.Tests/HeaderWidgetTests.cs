@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+using ApiServer;
+using LauncherCoreLibrary.Entities;
+using LauncherCoreLibrary.Services;
+using LauncherCoreLibrary.Services.Wallet;
+using SeldaBex.Modules.Accounts;
+using SeldaBex.Modules.Accounts.Models;
+using SeldaBex.Modules.Accounts.Services;
+using SeldaBex.Modules.Accounts.ViewModels;
+using SeldaBex.Modules.Api;
+using SeldaBex.Modules.UserInfo;
+using SeldaBex.Modules.UserInfo.ViewModels;
+using SeldaBex.Modules.Wallet.Services;
+using Xunit;
+
+namespace SeldaBex.Tests
+{
+    /// <summary>
+    /// Job 17: the account widget and help; job 18: the user rating.
+    /// </summary>
+    public class HeaderWidgetTests
+    {
+        [Fact]
+        public void AccountWidgetShowsTheAccountAndAsksForHelp()
+        {
+            using var app = new TestApp().With(new AccountsModule());
+            var accounts = app.Resolve<AccountService>();
+            var vm = app.Resolve<AccountViewModel>();
+            Assert.Equal("?", vm.LoginSymbol);
+            Assert.Null(vm.CoinsCount);
+
+            var changed = new List<string>();
+            vm.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+            accounts.SetAccount(new Account("player", 42));
+            Assert.Equal("P", vm.LoginSymbol);
+            Assert.Equal(42, vm.CoinsCount);
+            Assert.Contains(nameof(vm.LoginSymbol), changed);
+
+            bool? helpVisible = null;
+            accounts.HelpIsVisibleChanged += (s, visible) => helpVisible = visible;
+            vm.ShowHelpCommand.Execute(null);
+            Assert.True(helpVisible);
+        }
+
+        [Fact]
+        public void UserRatingShowsTheUserAndFollowsTheBalance()
+        {
+            using var server = ApiServerApp.Start("http://127.0.0.1:0", null);
+            using var app = new TestApp(server.ApiBaseUri).With(new ApiModule(), new UserInfoModule());
+            app.Container.RegisterInstance<IPrepareService>(new NoPreparation());
+            // WalletModule's wallet registration (the module itself registers WPF views).
+            app.Container.RegisterSingleton<IWalletService, LocalWalletService>();
+            var vm = app.Resolve<UserRatingViewModel>();
+            Assert.Equal("Test Player", vm.UserName);
+            Assert.Equal(1.0, vm.Rating);
+            Assert.Equal("0", vm.Balance);
+
+            var changed = new List<string>();
+            vm.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+            app.Resolve<IWalletService>().ChangeBalance(40);
+            Assert.Contains(nameof(vm.Balance), changed);
+            Assert.Equal("40", vm.Balance);
+        }
+
+        /// <summary>
+        /// Preparation is another part's work; UserInfoService only listens for its end.
+        /// </summary>
+        private sealed class NoPreparation : IPrepareService
+        {
+            public UpdateProgressEventArs Progress => null;
+            public event EventHandler Completed { add { } remove { } }
+            public event EventHandler<UpdateProgressEventArs> ProgressChanged { add { } remove { } }
+            public void BeginPrepare() { }
+            public void BeginUpdateStoreFiles() { }
+        }
+    }
+}
