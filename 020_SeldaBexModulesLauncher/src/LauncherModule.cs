@@ -1,9 +1,13 @@
+using SeldaBex.Modules.Favorites.Views;
+using SeldaBex.Modules.Launcher.ViewModels;
 using SeldaBex.Modules.Launcher.Views;
+using SeldaBex.Modules.Wallet.ViewModels;
 using LauncherCoreLibrary;
 using LauncherCoreLibrary.Services;
 using LauncherCoreLibrary.Services.GameNotifiesServer;
 using Prism.Ioc;
 using Prism.Modularity;
+using Prism.Mvvm;
 using Prism.Regions;
 using System;
 using System.Windows;
@@ -30,6 +34,11 @@ namespace SeldaBex.Modules.Launcher
             _authService = containerProvider.Resolve<IAuthorizationService>();
             _apiService = containerProvider.Resolve<IApiService>();
             _gameNotifiesServer = containerProvider.Resolve<IGameNotifiesServer>();
+
+            // WalletViewModel holds a Dispatcher, so the launcher's view model does not take it:
+            // its back request is joined here.
+            containerProvider.Resolve<WalletViewModel>().BackToGamesRequested +=
+                containerProvider.Resolve<LauncherViewModel>().OnBackToGamesRequested;
 
             // Subscribe to both Completed events before BeginAuthorize, or a completion raised
             // during the call would be missed.
@@ -78,7 +87,15 @@ namespace SeldaBex.Modules.Launcher
 
         public void RegisterTypes(IContainerRegistry containerRegistry)
         {
-            containerRegistry.RegisterForNavigation<LauncherView>();
+            // One launcher view model listening to the wallet and the screens; one games list
+            // shared by GamesView and the favourites strip.
+            containerRegistry.RegisterSingleton<LauncherViewModel>();
+            containerRegistry.RegisterSingleton<GamesViewModel>();
+            containerRegistry.RegisterForNavigation<LauncherView, LauncherViewModel>();
+            containerRegistry.RegisterForNavigation<GamesView, GamesViewModel>();
+            containerRegistry.RegisterForNavigation<SettingsView, SettingsViewModel>();
+            containerRegistry.RegisterForNavigation<AboutView, AboutViewModel>();
+            ViewModelLocationProvider.Register(typeof(FavoritesStripView), typeof(GamesViewModel));
         }
     }
 }

@@ -20,6 +20,8 @@ namespace SeldaBex.Modules.Statistics
 
         public void RegisterTypes(IContainerRegistry containerRegistry)
         {
+            // One statistics view model, whose back request the launcher view model listens to.
+            containerRegistry.RegisterSingleton<StatisticsViewModel>();
             // Register views and view models for navigation
             containerRegistry.RegisterForNavigation<StatisticsView, StatisticsViewModel>();
         }
