@@ -65,19 +65,26 @@ namespace Prism.Regions
 
             var key = (context.RegionName, context.Uri);
             if (!_views.TryGetValue(key, out var view))
-            {
-                view = _container.Resolve(typeof(object), context.Uri);
-                if (view is FrameworkElement fe && fe.DataContext == null)
-                {
-                    var vmType = ViewModelLocationProvider.GetViewModelType(view.GetType());
-                    if (vmType != null) fe.DataContext = _container.Resolve(vmType);
-                }
-                _views[key] = view;
-            }
+                _views[key] = view = CreateView(_container, context.Uri);
 
             NavigationAware(region.Content)?.OnNavigatedFrom(context);
             region.Content = view;
             NavigationAware(view)?.OnNavigatedTo(context);
+        }
+
+        /// <summary>The view registered under the name, given its view model unless it wired its own.</summary>
+        internal static object CreateView(IContainerProvider container, string name)
+        {
+            var view = container.Resolve(typeof(object), name);
+            // Unity builds a bare object for a name nobody registered.
+            if (view == null || view.GetType() == typeof(object))
+                throw new InvalidOperationException($"No view is registered as '{name}'.");
+            if (view is FrameworkElement fe && fe.DataContext == null)
+            {
+                var vmType = ViewModelLocationProvider.GetViewModelType(view.GetType());
+                if (vmType != null) fe.DataContext = container.Resolve(vmType);
+            }
+            return view;
         }
 
         private static INavigationAware NavigationAware(object view)
@@ -122,13 +129,10 @@ namespace Prism.Services.Dialogs
                 dispatcher.Invoke(() => ShowDialog(name, parameters, callback));
                 return;
             }
-            var view = _container.Resolve(typeof(object), name);
-            if (view is FrameworkElement fe && fe.DataContext == null)
-            {
-                var vmType = ViewModelLocationProvider.GetViewModelType(view.GetType());
-                if (vmType != null) fe.DataContext = _container.Resolve(vmType);
-            }
+            var view = Prism.Regions.RegionManager.CreateView(_container, name);
             var aware = (view as FrameworkElement)?.DataContext as IDialogAware ?? view as IDialogAware;
+            // Opened first, so that the window takes the title the parameters give.
+            aware?.OnDialogOpened(parameters ?? new DialogParameters());
 
             var window = new Window
             {
@@ -138,13 +142,13 @@ namespace Prism.Services.Dialogs
                 Content = view,
             };
             var main = Application.Current?.MainWindow;
-            if (main != null && main != window) window.Owner = main;
+            // A window can own others only once it has been shown.
+            if (main != null && main.IsLoaded) window.Owner = main;
 
             IDialogResult result = null;
             Action<IDialogResult> onRequestClose = r => { result = r; window.Close(); };
             if (aware != null) aware.RequestClose += onRequestClose;
 
-            aware?.OnDialogOpened(parameters ?? new DialogParameters());
             window.ShowDialog();
             if (aware != null) aware.RequestClose -= onRequestClose;
             aware?.OnDialogClosed();

@@ -1,4 +1,6 @@
+using Prism.Commands;
 using Prism.Mvvm;
+using SeldaBex.Modules.GptExperts.Services;
 
 namespace SeldaBex.Modules.GptExperts.ViewModels
 {
@@ -8,9 +10,14 @@ namespace SeldaBex.Modules.GptExperts.ViewModels
     /// </summary>
     public class GptExpertsViewModel : BindableBase
     {
+        /// <summary>
+        /// Opens the experts' page in the default browser.
+        /// </summary>
+        public DelegateCommand OpenExpertsLinkCommand { get; }
 
-        public GptExpertsViewModel()
+        public GptExpertsViewModel(GptExpertsService gptExpertsService)
         {
+            OpenExpertsLinkCommand = new DelegateCommand(gptExpertsService.OpenExpertsLink);
         }
     }
 }
