@@ -1,6 +1,7 @@
 using SeldaBex.Modules.GameTariffication.Services;
 using SeldaBex.Modules.GameTariffication.ViewModels;
 using LauncherCoreLibrary.Attributes;
+using LauncherCoreLibrary.Services.Tarification;
 using Prism.Ioc;
 using Prism.Modularity;
 
@@ -19,6 +20,8 @@ namespace SeldaBex.Modules.GameTariffication
         public void RegisterTypes(IContainerRegistry containerRegistry)
         {
             containerRegistry.RegisterSingleton<TarifsService>();
+            // A plain mapping: Unity builds it through the singleton above, so both share one instance.
+            containerRegistry.Register<ITarifsService, TarifsService>();
             containerRegistry.RegisterSingleton<UploadSessionsService>();
             containerRegistry.RegisterSingleton<SessionsManager>();
             containerRegistry.RegisterSingleton<SessionsBalanceDegreeService>();

@@ -53,7 +53,7 @@ namespace SeldaBex.Modules.GameTariffication.ViewModels
             using (var db = new SessionsDatabase())
             {
                 Sessions = new ObservableCollection<SessionDataVM>(
-                           db.Sessions.OrderByDescending(x => x.Id).Where(x => x.StartedOn > _lastDate.Ticks).ToList().Select(session => new SessionDataVM(session, _userInfoService.RegionDiscont, 0)));
+                           db.Sessions.OrderByDescending(x => x.Id).Where(x => x.StartedOn > _lastDate.Ticks).ToList().Select(session => new SessionDataVM(session, _userInfoService.RegionDiscont, _userInfoService.Rating)));
             }
 
             if(Sessions.Count > 0)
@@ -75,7 +75,7 @@ namespace SeldaBex.Modules.GameTariffication.ViewModels
                         {
                             var sessionInDb = db.Find<SessionData>(session.Id);
                             int index = Sessions.IndexOf(session);
-                            _dispatcher.BeginInvoke(() => Sessions[index] = new SessionDataVM(sessionInDb, _userInfoService.RegionDiscont, 0));
+                            _dispatcher.BeginInvoke(() => Sessions[index] = new SessionDataVM(sessionInDb, _userInfoService.RegionDiscont, _userInfoService.Rating));
                         }
                     }
                     RaisePropertyChanged(nameof(Sessions));
@@ -93,7 +93,7 @@ namespace SeldaBex.Modules.GameTariffication.ViewModels
                 var oldItems = Sessions.ToList();
                 foreach (var item in newItems)
                     if (!oldItems.Any(x => x.Id == item.Id))
-                        oldItems.Add(new SessionDataVM(item, _userInfoService.RegionDiscont, 0));
+                        oldItems.Add(new SessionDataVM(item, _userInfoService.RegionDiscont, _userInfoService.Rating));
 
                 Sessions = new ObservableCollection<SessionDataVM>(oldItems.OrderByDescending(x => x.StartedOn));
             });

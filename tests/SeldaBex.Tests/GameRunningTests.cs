@@ -1,0 +1,164 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using ApiSeldaBex.Entities.Configs;
+using ApiServer;
+using LauncherCoreLibrary;
+using LauncherCoreLibrary.Entities;
+using LauncherCoreLibrary.Extensions;
+using LauncherCoreLibrary.Services;
+using LauncherCoreLibrary.Services.Impls;
+using LauncherCoreLibrary.Services.Wallet;
+using Prism.Ioc;
+using Prism.Services.Dialogs;
+using SeldaBex.Modules.Api;
+using SeldaBex.Modules.GameNotifies;
+using SeldaBex.Modules.GameRunning;
+using LauncherCoreLibrary.Services.Tarification;
+using SeldaBex.Modules.GameTariffication.Services;
+using SeldaBex.Modules.InternalTime;
+using SeldaBex.Modules.Languages;
+using SeldaBex.Modules.Wallet.Services;
+using Xunit;
+
+namespace SeldaBex.Tests
+{
+    /// <summary>
+    /// Job 10: running a game through GameRunnerService, with the dialogs it asks for and the play
+    /// time GameRuntimeService counts.
+    /// </summary>
+    public class GameRunningTests
+    {
+        [Fact]
+        public void RunAsksForPaymentLowBalanceAndClosingThenCountsPlayTime()
+        {
+            using var server = ApiServerApp.Start("http://127.0.0.1:0", null);
+            using var app = GameScript.RunningApp(server);
+            var dialogs = new RecordingDialogService();
+            app.Container.RegisterInstance<IDialogService>(dialogs);
+            var store = app.Resolve<IStoreService>();
+            store.Update();
+            var alpha = store.Games.Single(g => g.UnicName == "alpha_quest");
+            var beta = store.Games.Single(g => g.UnicName == "beta_racing");
+            var settings = app.Resolve<IGameRunSettings>();
+            settings.Display = 1;
+            settings.Webcam = "cam0";
+            var wallet = app.Resolve<IWalletService>();
+            var walletShown = 0;
+            wallet.ShowRequested += () => walletShown++;
+            var runtime = app.Resolve<IGameRuntimeService>();
+            var changed = new TaskCompletionSource<GameRunTimeChangedEventArgs>();
+            runtime.RuntimeChanged += (s, e) => changed.TrySetResult(e);
+            var runner = app.Resolve<IGameRunnerService>();
+            var alphaFolder = GameScript.Write(alpha);
+            GameScript.Write(beta);
+            var timeFile = Helper.GetGameTimeFile(alpha.UnicName);
+            Directory.CreateDirectory(Path.GetDirectoryName(timeFile));
+            File.WriteAllText(timeFile, 12.5.ToString());
+            try
+            {
+                GameScript.WaitCooldown();
+                dialogs.Answer = ButtonResult.OK;
+                Assert.False(runner.TryRunGame(alpha));
+                Assert.Equal(new[] { DialogServiceExtensions.RequiredPaymentDialog }, dialogs.Shown);
+                Assert.Equal(1, walletShown);
+
+                GameScript.WaitCooldown();
+                wallet.ChangeBalance(100);
+                dialogs.Answer = ButtonResult.No;
+                runner.TryRunGame(alpha);
+                Assert.Equal(DialogServiceExtensions.LowBalanceDialog, dialogs.Shown[1]);
+                var args = Path.Combine(alphaFolder, "args.txt");
+                GameScript.WaitUntil(() => File.Exists(args) && File.ReadAllText(args).EndsWith("\n"));
+                var settingsFile = Path.Combine(Environment.CurrentDirectory, "AvatarsSelector", "Settings.json");
+                Assert.Equal($"-monitor 2 webcam=cam0 language=en-US unic=alpha_quest settingsFile={settingsFile}\n", File.ReadAllText(args));
+
+                Assert.False(runner.TryRunGame(beta));
+                Assert.Equal(2, dialogs.Shown.Count);
+
+                GameScript.WaitCooldown();
+                wallet.ChangeBalance(1000);
+                Assert.False(runner.TryRunGame(beta));
+                Assert.Equal(DialogServiceExtensions.ClosePreviewsGameDialog, dialogs.Shown.Last());
+                Assert.Equal(3, dialogs.Shown.Count);
+
+                GameScript.Stop(alpha);
+                Assert.True(changed.Task.Wait(10000));
+                Assert.Equal(alpha.UnicName, changed.Task.Result.Game.UnicName);
+                Assert.InRange(changed.Task.Result.Runtime, 12.5, 13);
+                Assert.Equal(changed.Task.Result.Runtime.ToString(), File.ReadAllText(timeFile));
+            }
+            finally
+            {
+                GameScript.Stop(alpha);
+                GameScript.Stop(beta);
+            }
+        }
+    }
+
+    /// <summary>
+    /// A game's executable for the tests: it writes its arguments into args.txt and runs until a
+    /// file "stop" appears beside it.
+    /// </summary>
+    internal static class GameScript
+    {
+        /// <summary>
+        /// The container for running games. The RegisterTypes of WalletModule and GameTarifficationModule
+        /// name WPF views, so they cannot be compiled here: their services are registered as they do it.
+        /// </summary>
+        public static TestApp RunningApp(ApiServerApp server)
+        {
+            var app = new TestApp(server.ApiBaseUri, server.ContentBaseUri).With(new ApiModule(), new InternalTimeModule(),
+                new GameNotifiesModule(), new LanguagesModule(), new GameRunningModule());
+            app.Container.RegisterSingleton<IStoreService, StoreService>();
+            app.Container.RegisterSingleton<IWalletService, LocalWalletService>();
+            app.Container.RegisterSingleton<TarifsService>();
+            app.Container.Register<ITarifsService, TarifsService>();
+            app.Container.RegisterSingleton<UploadSessionsService>();
+            app.Container.RegisterSingleton<SessionsManager>();
+            app.Container.RegisterSingleton<SessionsBalanceDegreeService>();
+            return app;
+        }
+
+        public static string Write(GameV2 game)
+        {
+            var folder = Helper.GetGameContentFolder(game.UnicName);
+            Directory.CreateDirectory(folder);
+            var path = Path.Combine(folder, game.Executable);
+            File.WriteAllText(path, "#!/bin/sh\necho \"$@\" > args.txt\nwhile [ ! -f stop ]; do sleep 0.05; done\n");
+            File.SetUnixFileMode(path, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+            return folder;
+        }
+
+        public static Process Start(GameV2 game)
+        {
+            var folder = Write(game);
+            return Process.Start(new ProcessStartInfo(Path.Combine(folder, game.Executable)) { WorkingDirectory = folder });
+        }
+
+        public static void Stop(GameV2 game)
+        {
+            var folder = Helper.GetGameContentFolder(game.UnicName);
+            if (Directory.Exists(folder))
+                File.WriteAllText(Path.Combine(folder, "stop"), "");
+        }
+
+        /// <summary>
+        /// The runner refuses requests for three seconds after its creation and after each accepted request.
+        /// </summary>
+        public static void WaitCooldown() => Thread.Sleep(3100);
+
+        public static void WaitUntil(Func<bool> condition, int seconds = 15)
+        {
+            var end = DateTime.Now.AddSeconds(seconds);
+            while (!condition())
+            {
+                Assert.True(DateTime.Now < end, "timed out");
+                Thread.Sleep(50);
+            }
+        }
+    }
+}
