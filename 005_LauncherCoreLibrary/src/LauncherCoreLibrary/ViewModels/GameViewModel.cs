@@ -89,6 +89,12 @@ namespace LauncherCoreLibrary.ViewModels
                 if (g.UnicName == Game.UnicName && State == GameState.StartProgress)
                     State = GameState.None;
             };
+            // The updater announces a procedure before starting it, so its end cannot be missed.
+            updater.UpdateBegun += (s, procedure) =>
+            {
+                if (procedure.Game.UnicName == Game.UnicName)
+                    Track(procedure);
+            };
             favorites.FavoriteChanged += (s, unicName) =>
             {
                 if (unicName == Game.UnicName)
@@ -112,9 +118,11 @@ namespace LauncherCoreLibrary.ViewModels
 
         private void Update()
         {
-            var procedure = _updater.UpdateGame(Game);
-            if (procedure == null)
-                return;
+            _updater.UpdateGame(Game);
+        }
+
+        private void Track(UpdateProcedure procedure)
+        {
             Procedure = procedure;
             State = GameState.Updating;
             procedure.Completed += (s, e) => EndUpdate();
