@@ -22,11 +22,14 @@ namespace SeldaBex.Tests
         public UnityContainerExtension Container { get; } = new UnityContainerExtension(new UnityContainer());
         public MemorySaverLoader Saver { get; } = new MemorySaverLoader();
         public FakeDeviceInfo Device { get; } = new FakeDeviceInfo();
-        public string Folder { get; } = Path.Combine(Path.GetTempPath(), "seldabex-" + Guid.NewGuid().ToString("N"));
+        public string Folder { get; }
         private readonly string _previousFolder = Environment.CurrentDirectory;
 
-        public TestApp(string apiBaseUri = "http://127.0.0.1:9", string contentBaseUri = "http://127.0.0.1:9/content")
+        public TestApp(string apiBaseUri = "http://127.0.0.1:9", string contentBaseUri = "http://127.0.0.1:9/content",
+            string folder = null)
         {
+            // A folder given again is a second start of the same installation.
+            Folder = folder ?? Path.Combine(Path.GetTempPath(), "seldabex-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Folder);
             Environment.CurrentDirectory = Folder;
             Container.RegisterInstance(apiBaseUri, "ApiBaseUri");

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using ApiSeldaBex.Entities.Configs;
 
 namespace LauncherCoreLibrary
 {
@@ -24,5 +25,11 @@ namespace LauncherCoreLibrary
         public static string GetGameContentFolder(string unicName) => Path.Combine(AppFolder, "Games", unicName);
 
         public static string GetGameTimeFile(string unicName) => Path.Combine(AppFolder, "RunTime", unicName + ".time");
+
+        /// <summary>
+        /// The cached copy of a game's poster or image (preparation downloads it), named by its hash.
+        /// </summary>
+        public static string GetImageFile(Image image)
+            => Path.Combine(AppFolder, "Images", (image.Hash ?? image.Id.ToString()) + Path.GetExtension(image.Link));
     }
 }

@@ -1,0 +1,40 @@
+using System;
+using System.IO;
+using LauncherCoreLibrary.Services.SelfUpdating;
+using SeldaBex.Modules.SelfUpdating.Models;
+using Xunit;
+
+namespace SeldaBex.Tests
+{
+    /// <summary>
+    /// Job 2: the launcher package fetched from the content server and installed over the old files.
+    /// </summary>
+    public class SelfUpdateTests
+    {
+        [Fact]
+        public void DownloadsTheLauncherPackageAndInstallsItKeepingReplacedFilesInOld()
+        {
+            using var server = Backend.Start();
+            using var app = Backend.App(server);
+            var info = app.Resolve<IUpdateInfoProvider>();
+            var target = Path.Combine(app.Folder, "Launcher");
+            Directory.CreateDirectory(target);
+            File.WriteAllText(Path.Combine(target, "SeldaBex.exe"), "old launcher");
+            File.WriteAllText(Path.Combine(target, "settings.txt"), "mine");
+
+            // The link as AppUpdater builds it; the classes SelfUpdatingModule registers.
+            var downloader = new HttpUpdateDownloader();
+            var package = downloader.DownloadPackage(string.Join("/", server.ContentBaseUri, info.PackageLink));
+            Assert.True(downloader.IsCompleted);
+            Assert.Equal(100, downloader.ProgessPercentage);
+            new ZipUpdateInstaller().InstallUpdate(package, target);
+
+            var built = Path.Combine(server.DataFolder, "content/Launcher/Package/2.0.0.0");
+            Assert.Equal(File.ReadAllText(Path.Combine(built, "SeldaBex.exe")), File.ReadAllText(Path.Combine(target, "SeldaBex.exe")));
+            Assert.True(File.Exists(Path.Combine(target, "version.txt")));
+            Assert.Equal("old launcher", File.ReadAllText(Path.Combine(target, "Old", "SeldaBex.exe")));
+            Assert.Equal("mine", File.ReadAllText(Path.Combine(target, "settings.txt")));
+            Assert.False(File.Exists(Path.Combine(target, "Old", "version.txt")));
+        }
+    }
+}
