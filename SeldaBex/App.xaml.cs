@@ -50,7 +50,7 @@ namespace SeldaBex
             new SeldaBex.Modules.DeviceValidation.DeviceValidationModule(),
             new SeldaBex.Modules.Authorizaton.AuthorizatonModule(),
             new SeldaBex.Modules.SelfUpdating.SelfUpdatingModule(),
-            // MERGE: new SeldaBex.Modules.Preparation.PreparationModule(),
+            new SeldaBex.Modules.Preparation.PreparationModule(),
             new SeldaBex.Modules.Launcher.LauncherModule(),
         };
 
