@@ -20,7 +20,7 @@ namespace SeldaBex.Tests
         {
             using var server = Backend.Start();
             string folder;
-            using (var app = Backend.App(server))
+            using (var app = new TestApp(server.ApiBaseUri, server.ContentBaseUri))
             {
                 folder = app.Folder;
                 var api = app.Resolve<IApiService>();
@@ -51,7 +51,7 @@ namespace SeldaBex.Tests
             }
 
             // A start with the server stopped: the offline answers, the tariffs from their saved file.
-            using (var app = Backend.App(server, folder))
+            using (var app = new TestApp(server.ApiBaseUri, server.ContentBaseUri, folder))
             {
                 var api = app.Resolve<IApiService>();
                 Assert.False(api.IsInternetAvailable);

@@ -2,9 +2,6 @@ using System;
 using System.Threading.Tasks;
 using ApiServer;
 using LauncherCoreLibrary.Services;
-using Prism.Regions;
-using SeldaBex.Modules.Api;
-using SeldaBex.Modules.Authorizaton.Services;
 using SeldaBex.Modules.Authorizaton.ViewModels;
 using SeldaBex.Modules.Authorizaton.ViewModels.Errors;
 using SeldaBex.Modules.Authorizaton.ViewModels.Stages;
@@ -19,31 +16,25 @@ namespace SeldaBex.Tests
     /// </summary>
     public class AuthorizationTests
     {
-        private static (TestApp App, RecordingRegionManager Regions, IAuthorizationService Auth, TaskCompletionSource<string> Completed) Start(string apiBaseUri = "http://127.0.0.1:9")
+        private static (TestApp App, IAuthorizationService Auth, TaskCompletionSource<string> Completed) Start(string apiBaseUri = "http://127.0.0.1:9")
         {
-            var app = new TestApp(apiBaseUri).With(new ApiModule());
-            // AuthorizatonModule and DeviceValidationModule also register WPF views, which cannot
-            // load here; these are their service registrations.
-            app.Container.RegisterSingleton<IAuthorizationService, AuthorizationService>();
-            app.Container.RegisterSingleton<DeviceValidationService>();
-            var regions = new RecordingRegionManager();
-            app.Container.RegisterInstance<IRegionManager>(regions);
+            var app = new TestApp(apiBaseUri);
             var auth = app.Resolve<IAuthorizationService>();
             var completed = new TaskCompletionSource<string>();
             auth.Completed += (s, token) => completed.TrySetResult(token);
-            return (app, regions, auth, completed);
+            return (app, auth, completed);
         }
 
         [Fact]
         public async Task SignInByPhoneAndCodeSavesTheTokenThatSignsInTheNextStart()
         {
             using var server = ApiServerApp.Start("http://127.0.0.1:0", null);
-            var (app, regions, auth, completed) = Start(server.ApiBaseUri);
+            var (app, auth, completed) = Start(server.ApiBaseUri);
             using (app)
             {
                 auth.BeginAuthorize();
-                await Until.True(() => regions.Navigations.Count == 1);
-                Assert.Equal(("Main", "AuthorizationView"), regions.Navigations[0]);
+                await Until.True(() => app.Regions.Navigations.Count == 1);
+                Assert.Equal(("Main", "AuthorizationView"), app.Regions.Navigations[0]);
 
                 var vm = app.Resolve<AuthorizationViewModel>();
                 var login = Assert.IsType<LoginViewModel>(vm.CurrentViewModel);
@@ -59,14 +50,14 @@ namespace SeldaBex.Tests
                 Assert.Contains(token, server.Tokens);
                 Assert.False(auth.IsBlocked);
 
-                var (next, nextRegions, nextAuth, nextCompleted) = Start(server.ApiBaseUri);
+                var (next, nextAuth, nextCompleted) = Start(server.ApiBaseUri);
                 using (next)
                 {
                     foreach (var saved in app.Saver.Values)
                         next.Saver.Values[saved.Key] = saved.Value;
                     nextAuth.BeginAuthorize();
                     Assert.Equal(token, await nextCompleted.Task.WaitAsync(TimeSpan.FromSeconds(5)));
-                    Assert.Empty(nextRegions.Navigations);
+                    Assert.Empty(next.Regions.Navigations);
                 }
             }
         }
@@ -75,7 +66,7 @@ namespace SeldaBex.Tests
         public async Task SignInErrorsShowOnTheirStage()
         {
             using var server = ApiServerApp.Start("http://127.0.0.1:0", null);
-            var (app, _, auth, _) = Start(server.ApiBaseUri);
+            var (app, auth, _) = Start(server.ApiBaseUri);
             using (app)
             {
                 var vm = app.Resolve<AuthorizationViewModel>();
@@ -111,22 +102,22 @@ namespace SeldaBex.Tests
         public async Task SavedTokenTheServerRefusesShowsSignInAndOneItCannotCheckIsKept()
         {
             using var server = ApiServerApp.Start("http://127.0.0.1:0", null);
-            var (app, regions, auth, completed) = Start(server.ApiBaseUri);
+            var (app, auth, completed) = Start(server.ApiBaseUri);
             using (app)
             {
                 app.Saver.Values["token"] = "unknown";
                 auth.BeginAuthorize();
-                await Until.True(() => regions.Navigations.Count == 1);
+                await Until.True(() => app.Regions.Navigations.Count == 1);
                 Assert.False(completed.Task.IsCompleted);
             }
 
-            var (offline, offlineRegions, _, offlineCompleted) = Start();
+            var (offline, _, offlineCompleted) = Start();
             using (offline)
             {
                 offline.Saver.Values["token"] = "kept";
                 offline.Resolve<IAuthorizationService>().BeginAuthorize();
                 Assert.Equal("kept", await offlineCompleted.Task.WaitAsync(TimeSpan.FromSeconds(5)));
-                Assert.Empty(offlineRegions.Navigations);
+                Assert.Empty(offline.Regions.Navigations);
             }
         }
 
@@ -134,7 +125,7 @@ namespace SeldaBex.Tests
         public async Task BlockedDeviceScreenShowsTheDevice()
         {
             using var server = ApiServerApp.Start("http://127.0.0.1:0", null);
-            var (app, regions, auth, completed) = Start(server.ApiBaseUri);
+            var (app, auth, completed) = Start(server.ApiBaseUri);
             using (app)
             {
                 server.AddToken("issued", app.Device.Id);
@@ -143,7 +134,7 @@ namespace SeldaBex.Tests
                 auth.BeginAuthorize();
                 Assert.Equal("issued", await completed.Task.WaitAsync(TimeSpan.FromSeconds(5)));
                 Assert.True(auth.IsBlocked);
-                Assert.Empty(regions.Navigations);
+                Assert.Empty(app.Regions.Navigations);
 
                 var vm = app.Resolve<ValidateDeviceViewModel>();
                 vm.OnNavigatedTo(null);
@@ -157,14 +148,14 @@ namespace SeldaBex.Tests
         public async Task DeviceValidationAnswersWhatTheServerKnowsAndTrueOffline()
         {
             using var server = ApiServerApp.Start("http://127.0.0.1:0", null);
-            using (var app = new TestApp(server.ApiBaseUri).With(new ApiModule()))
+            using (var app = new TestApp(server.ApiBaseUri))
             {
                 var validation = app.Resolve<DeviceValidationService>();
                 Assert.True(await validation.Validate());
                 server.BlockDevice(app.Device.Id);
                 Assert.False(await validation.Validate());
             }
-            using (var offline = new TestApp().With(new ApiModule()))
+            using (var offline = new TestApp())
                 Assert.True(await offline.Resolve<DeviceValidationService>().Validate());
         }
     }

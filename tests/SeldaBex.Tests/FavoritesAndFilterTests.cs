@@ -2,10 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ApiSeldaBex.Entities.Configs;
 using LauncherCoreLibrary.Services;
-using Prism.Ioc;
-using SeldaBex.Modules.Favorites;
-using SeldaBex.Modules.GameFiltering;
-using SeldaBex.Modules.Search;
 using Xunit;
 
 namespace SeldaBex.Tests
@@ -18,7 +14,7 @@ namespace SeldaBex.Tests
         [Fact]
         public void FavouritesAreKeptForTheNextStart()
         {
-            using var first = new TestApp().With(new FavoritesModule());
+            using var first = new TestApp();
             var favorites = first.Resolve<IFavoritesService>();
             var changed = new List<string>();
             favorites.FavoriteChanged += (s, unicName) => changed.Add(unicName);
@@ -27,7 +23,7 @@ namespace SeldaBex.Tests
             favorites.SetFavorite("beta_racing", false);
             Assert.Equal(new[] { "alpha_quest", "beta_racing", "beta_racing" }, changed);
 
-            using var next = new TestApp().With(new FavoritesModule());
+            using var next = new TestApp();
             next.Container.RegisterInstance<ISaverLoader>(first.Saver);
             var restored = next.Resolve<IFavoritesService>();
             Assert.True(restored.IsFavorite("alpha_quest"));
@@ -37,7 +33,7 @@ namespace SeldaBex.Tests
         [Fact]
         public void FilterMatchesTitlesGenresAndFavourites()
         {
-            using var app = new TestApp().With(new FavoritesModule(), new SearchModule(), new GameFilteringModule());
+            using var app = new TestApp();
             var filter = app.Resolve<IGamesFilter>();
             var search = app.Resolve<ISearchService>();
             var favorites = app.Resolve<IFavoritesService>();

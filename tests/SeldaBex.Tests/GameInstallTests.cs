@@ -21,7 +21,7 @@ namespace SeldaBex.Tests
         public void InstallsQueuedGamesInTurnMovesOnAfterAFailureAndRemovesAGame()
         {
             using var server = Backend.Start();
-            using var app = Backend.App(server);
+            using var app = new TestApp(server.ApiBaseUri, server.ContentBaseUri);
             var store = app.Resolve<IStoreService>();
             store.Update();
             var alpha = store.Games[0];

@@ -6,7 +6,6 @@ using ApiSeldaBex.Entities.Configs;
 using LauncherCoreLibrary.Entities;
 using LauncherCoreLibrary.Services.GameNotifiesServer;
 using LauncherCoreLibrary.Services.Impls;
-using SeldaBex.Modules.GameNotifies;
 using Xunit;
 
 namespace SeldaBex.Tests
@@ -23,7 +22,7 @@ namespace SeldaBex.Tests
         [Fact]
         public async Task PingAnswersPongChecksumsRefusalsAndPongsForOneGame()
         {
-            using var app = new TestApp().With(new GameNotifiesModule());
+            using var app = new TestApp();
             var server = app.Resolve<IGameNotifiesServer>();
             server.GamePing += e => e.IsForbidden = e.UnicName == "banned";
             server.Start();

@@ -10,18 +10,8 @@ using LauncherCoreLibrary;
 using LauncherCoreLibrary.Entities;
 using LauncherCoreLibrary.Extensions;
 using LauncherCoreLibrary.Services;
-using LauncherCoreLibrary.Services.Impls;
 using LauncherCoreLibrary.Services.Wallet;
-using Prism.Ioc;
 using Prism.Services.Dialogs;
-using SeldaBex.Modules.Api;
-using SeldaBex.Modules.GameNotifies;
-using SeldaBex.Modules.GameRunning;
-using LauncherCoreLibrary.Services.Tarification;
-using SeldaBex.Modules.GameTariffication.Services;
-using SeldaBex.Modules.InternalTime;
-using SeldaBex.Modules.Languages;
-using SeldaBex.Modules.Wallet.Services;
 using Xunit;
 
 namespace SeldaBex.Tests
@@ -36,9 +26,7 @@ namespace SeldaBex.Tests
         public void RunAsksForPaymentLowBalanceAndClosingThenCountsPlayTime()
         {
             using var server = ApiServerApp.Start("http://127.0.0.1:0", null);
-            using var app = GameScript.RunningApp(server);
-            var dialogs = new RecordingDialogService();
-            app.Container.RegisterInstance<IDialogService>(dialogs);
+            using var app = new TestApp(server.ApiBaseUri, server.ContentBaseUri);
             var store = app.Resolve<IStoreService>();
             store.Update();
             var alpha = store.Games.Single(g => g.UnicName == "alpha_quest");
@@ -61,29 +49,29 @@ namespace SeldaBex.Tests
             try
             {
                 GameScript.WaitCooldown();
-                dialogs.Answer = ButtonResult.OK;
+                app.Dialogs.Answer = ButtonResult.OK;
                 Assert.False(runner.TryRunGame(alpha));
-                Assert.Equal(new[] { DialogServiceExtensions.RequiredPaymentDialog }, dialogs.Shown);
+                Assert.Equal(new[] { DialogServiceExtensions.RequiredPaymentDialog }, app.Dialogs.Shown);
                 Assert.Equal(1, walletShown);
 
                 GameScript.WaitCooldown();
                 wallet.ChangeBalance(100);
-                dialogs.Answer = ButtonResult.No;
+                app.Dialogs.Answer = ButtonResult.No;
                 runner.TryRunGame(alpha);
-                Assert.Equal(DialogServiceExtensions.LowBalanceDialog, dialogs.Shown[1]);
+                Assert.Equal(DialogServiceExtensions.LowBalanceDialog, app.Dialogs.Shown[1]);
                 var args = Path.Combine(alphaFolder, "args.txt");
                 GameScript.WaitUntil(() => File.Exists(args) && File.ReadAllText(args).EndsWith("\n"));
                 var settingsFile = Path.Combine(Environment.CurrentDirectory, "AvatarsSelector", "Settings.json");
                 Assert.Equal($"-monitor 2 webcam=cam0 language=en-US unic=alpha_quest settingsFile={settingsFile}\n", File.ReadAllText(args));
 
                 Assert.False(runner.TryRunGame(beta));
-                Assert.Equal(2, dialogs.Shown.Count);
+                Assert.Equal(2, app.Dialogs.Shown.Count);
 
                 GameScript.WaitCooldown();
                 wallet.ChangeBalance(1000);
                 Assert.False(runner.TryRunGame(beta));
-                Assert.Equal(DialogServiceExtensions.ClosePreviewsGameDialog, dialogs.Shown.Last());
-                Assert.Equal(3, dialogs.Shown.Count);
+                Assert.Equal(DialogServiceExtensions.ClosePreviewsGameDialog, app.Dialogs.Shown.Last());
+                Assert.Equal(3, app.Dialogs.Shown.Count);
 
                 GameScript.Stop(alpha);
                 Assert.True(changed.Task.Wait(10000));
@@ -105,24 +93,6 @@ namespace SeldaBex.Tests
     /// </summary>
     internal static class GameScript
     {
-        /// <summary>
-        /// The container for running games. The RegisterTypes of WalletModule and GameTarifficationModule
-        /// name WPF views, so they cannot be compiled here: their services are registered as they do it.
-        /// </summary>
-        public static TestApp RunningApp(ApiServerApp server)
-        {
-            var app = new TestApp(server.ApiBaseUri, server.ContentBaseUri).With(new ApiModule(), new InternalTimeModule(),
-                new GameNotifiesModule(), new LanguagesModule(), new GameRunningModule());
-            app.Container.RegisterSingleton<IStoreService, StoreService>();
-            app.Container.RegisterSingleton<IWalletService, LocalWalletService>();
-            app.Container.RegisterSingleton<TarifsService>();
-            app.Container.Register<ITarifsService, TarifsService>();
-            app.Container.RegisterSingleton<UploadSessionsService>();
-            app.Container.RegisterSingleton<SessionsManager>();
-            app.Container.RegisterSingleton<SessionsBalanceDegreeService>();
-            return app;
-        }
-
         public static string Write(GameV2 game)
         {
             var folder = Helper.GetGameContentFolder(game.UnicName);

@@ -10,10 +10,7 @@ using LauncherCoreLibrary.Services;
 using LauncherCoreLibrary.Services.Tarification;
 using LauncherCoreLibrary.Services.Wallet;
 using LauncherCoreLibrary.ViewModels;
-using Prism.Ioc;
 using Prism.Services.Dialogs;
-using SeldaBex.Modules.Favorites;
-using SeldaBex.Modules.GameUpdating;
 using Xunit;
 
 namespace SeldaBex.Tests
@@ -27,16 +24,14 @@ namespace SeldaBex.Tests
         public void GameInstallsRunsTogglesFavouriteAndIsRemovedOnYes()
         {
             using var server = ApiServerApp.Start("http://127.0.0.1:0", null);
-            using var app = GameScript.RunningApp(server).With(new GameUpdatingModule(), new FavoritesModule());
-            var dialogs = new RecordingDialogService();
-            app.Container.RegisterInstance<IDialogService>(dialogs);
+            using var app = new TestApp(server.ApiBaseUri, server.ContentBaseUri);
             var store = app.Resolve<IStoreService>();
             store.Update();
             var alpha = store.Games.Single(g => g.UnicName == "alpha_quest");
             app.Resolve<IWalletService>().ChangeBalance(1000);
             var favorites = app.Resolve<IFavoritesService>();
             var game = new GameViewModel(store, alpha, app.Resolve<IGameUpdaterService>(), app.Resolve<IGameRunnerService>(),
-                favorites, dialogs, app.Resolve<IGameRuntimeService>(), app.Resolve<ITarifsService>());
+                favorites, app.Dialogs, app.Resolve<IGameRuntimeService>(), app.Resolve<ITarifsService>());
             var states = new List<GameState>();
             game.PropertyChanged += (s, e) =>
             {
@@ -71,14 +66,14 @@ namespace SeldaBex.Tests
             game.ToggleFavoriteCommand.Execute(null);
             Assert.True(favorites.IsFavorite(alpha.UnicName));
 
-            dialogs.Answer = ButtonResult.No;
+            app.Dialogs.Answer = ButtonResult.No;
             game.RemoveCommand.Execute(null);
             Assert.True(game.IsInstalled);
-            dialogs.Answer = ButtonResult.Yes;
+            app.Dialogs.Answer = ButtonResult.Yes;
             game.RemoveCommand.Execute(null);
             Assert.False(game.IsInstalled);
             Assert.False(Directory.Exists(Helper.GetGameContentFolder(alpha.UnicName)));
-            Assert.Equal(new[] { DialogServiceExtensions.RemoveGameDialog, DialogServiceExtensions.RemoveGameDialog }, dialogs.Shown);
+            Assert.Equal(new[] { DialogServiceExtensions.RemoveGameDialog, DialogServiceExtensions.RemoveGameDialog }, app.Dialogs.Shown);
         }
     }
 }

@@ -1,17 +1,10 @@
-using System;
 using System.Collections.Generic;
 using ApiServer;
-using LauncherCoreLibrary.Entities;
-using LauncherCoreLibrary.Services;
 using LauncherCoreLibrary.Services.Wallet;
-using SeldaBex.Modules.Accounts;
 using SeldaBex.Modules.Accounts.Models;
 using SeldaBex.Modules.Accounts.Services;
 using SeldaBex.Modules.Accounts.ViewModels;
-using SeldaBex.Modules.Api;
-using SeldaBex.Modules.UserInfo;
 using SeldaBex.Modules.UserInfo.ViewModels;
-using SeldaBex.Modules.Wallet.Services;
 using Xunit;
 
 namespace SeldaBex.Tests
@@ -24,7 +17,7 @@ namespace SeldaBex.Tests
         [Fact]
         public void AccountWidgetShowsTheAccountAndAsksForHelp()
         {
-            using var app = new TestApp().With(new AccountsModule());
+            using var app = new TestApp();
             var accounts = app.Resolve<AccountService>();
             var vm = app.Resolve<AccountViewModel>();
             Assert.Equal("?", vm.LoginSymbol);
@@ -47,10 +40,7 @@ namespace SeldaBex.Tests
         public void UserRatingShowsTheUserAndFollowsTheBalance()
         {
             using var server = ApiServerApp.Start("http://127.0.0.1:0", null);
-            using var app = new TestApp(server.ApiBaseUri).With(new ApiModule(), new UserInfoModule());
-            app.Container.RegisterInstance<IPrepareService>(new NoPreparation());
-            // WalletModule's wallet registration (the module itself registers WPF views).
-            app.Container.RegisterSingleton<IWalletService, LocalWalletService>();
+            using var app = new TestApp(server.ApiBaseUri);
             var vm = app.Resolve<UserRatingViewModel>();
             Assert.Equal("Test Player", vm.UserName);
             Assert.Equal(1.0, vm.Rating);
@@ -61,18 +51,6 @@ namespace SeldaBex.Tests
             app.Resolve<IWalletService>().ChangeBalance(40);
             Assert.Contains(nameof(vm.Balance), changed);
             Assert.Equal("40", vm.Balance);
-        }
-
-        /// <summary>
-        /// Preparation is another part's work; UserInfoService only listens for its end.
-        /// </summary>
-        private sealed class NoPreparation : IPrepareService
-        {
-            public UpdateProgressEventArs Progress => null;
-            public event EventHandler Completed { add { } remove { } }
-            public event EventHandler<UpdateProgressEventArs> ProgressChanged { add { } remove { } }
-            public void BeginPrepare() { }
-            public void BeginUpdateStoreFiles() { }
         }
     }
 }

@@ -2,16 +2,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using LauncherCoreLibrary.Services;
-using LauncherCoreLibrary.Services.Wallet;
 using Newtonsoft.Json.Linq;
-using Prism.Regions;
-using SeldaBex.Modules.Accounts;
-using SeldaBex.Modules.Favorites;
-using SeldaBex.Modules.GameRunning;
 using SeldaBex.Modules.Launcher.ViewModels;
-using SeldaBex.Modules.ScreenResolutions;
 using SeldaBex.Modules.Statistics.ViewModels;
-using SeldaBex.Modules.Wallet.Services;
 using Xunit;
 
 namespace SeldaBex.Tests
@@ -22,50 +15,31 @@ namespace SeldaBex.Tests
     /// </summary>
     public class LauncherScreensTests
     {
-        private static (TestApp App, RecordingRegionManager Regions) StartLauncher()
-        {
-            var app = new TestApp().With(new AccountsModule(), new FavoritesModule());
-            var regions = new RecordingRegionManager();
-            app.Container.RegisterInstance<IRegionManager>(regions);
-            // WalletModule, StatisticsModule and LauncherModule also register views, which cannot
-            // load here: the registrations this screen needs, as those modules make them.
-            app.Container.RegisterSingleton<IWalletService, LocalWalletService>();
-            app.Container.RegisterSingleton<StatisticsViewModel>();
-            app.Container.RegisterSingleton<LauncherViewModel>();
-            return (app, regions);
-        }
-
         [Fact]
         public void StatisticsBackCommandShowsTheGamesList()
         {
-            var (app, regions) = StartLauncher();
-            using (app)
-            {
-                app.Resolve<LauncherViewModel>();
-                app.Resolve<StatisticsViewModel>().BackToGamesCommand.Execute(null);
-                Assert.Equal(new[] { ("LauncherContent", "GamesView") }, regions.Navigations);
-            }
+            using var app = new TestApp();
+            app.Resolve<LauncherViewModel>();
+            app.Resolve<StatisticsViewModel>().BackToGamesCommand.Execute(null);
+            Assert.Equal(new[] { ("LauncherContent", "GamesView") }, app.Regions.Navigations);
         }
 
         [Fact]
         public void MenuItemsGoThroughTheWalletServiceWhoseRequestsShowTheirScreens()
         {
-            var (app, regions) = StartLauncher();
-            using (app)
-            {
-                var launcher = app.Resolve<LauncherViewModel>();
-                foreach (var command in new[] { launcher.ShowWalletCommand, launcher.ShowSessionsCommand, launcher.ShowDownloadsCommand,
-                    launcher.ShowSettingsCommand, launcher.ShowAboutCommand, launcher.ShowStatisticsCommand, launcher.ShowGamesCommand })
-                    command.Execute(null);
+            using var app = new TestApp();
+            var launcher = app.Resolve<LauncherViewModel>();
+            foreach (var command in new[] { launcher.ShowWalletCommand, launcher.ShowSessionsCommand, launcher.ShowDownloadsCommand,
+                launcher.ShowSettingsCommand, launcher.ShowAboutCommand, launcher.ShowStatisticsCommand, launcher.ShowGamesCommand })
+                command.Execute(null);
 
-                var views = new[] { "WalletView", "SessionsGrid", "DownloadsView", "SettingsView", "AboutView", "StatisticsView", "GamesView" };
-                Assert.Equal(views.Select(view => ("LauncherContent", view)), regions.Navigations);
+            var views = new[] { "WalletView", "SessionsGrid", "DownloadsView", "SettingsView", "AboutView", "StatisticsView", "GamesView" };
+            Assert.Equal(views.Select(view => ("LauncherContent", view)), app.Regions.Navigations);
 
-                launcher.ShowHelpCommand.Execute(null);
-                Assert.True(launcher.IsHelpVisible);
-                launcher.HideHelpCommand.Execute(null);
-                Assert.False(launcher.IsHelpVisible);
-            }
+            launcher.ShowHelpCommand.Execute(null);
+            Assert.True(launcher.IsHelpVisible);
+            launcher.HideHelpCommand.Execute(null);
+            Assert.False(launcher.IsHelpVisible);
         }
 
         [Fact]
@@ -79,7 +53,7 @@ namespace SeldaBex.Tests
         [Fact]
         public void SettingsOfferTheDisplaysCamerasAndResolutionsAndWriteTheChoiceToGamerunJson()
         {
-            using var app = new TestApp().With(new ScreenResolutionsModule(), new GameRunningModule());
+            using var app = new TestApp();
             // The displays come through WinForms and the cameras through WMI, neither of which runs
             // here: their lists are doubles.
             app.Container.RegisterInstance<IDisplayInfo>(new Displays());

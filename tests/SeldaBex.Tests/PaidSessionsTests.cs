@@ -27,7 +27,7 @@ namespace SeldaBex.Tests
         public async Task PlayOpensChargesClosesAndUploadsASessionAndStorePingsOpenOne()
         {
             using var server = ApiServerApp.Start("http://127.0.0.1:0", null);
-            using var app = GameScript.RunningApp(server);
+            using var app = new TestApp(server.ApiBaseUri, server.ContentBaseUri);
             var store = app.Resolve<IStoreService>();
             store.Update();
             var alpha = store.Games.Single(g => g.UnicName == "alpha_quest");
@@ -89,13 +89,13 @@ namespace SeldaBex.Tests
         {
             const string file = "SeldaBex.Modules.GameTariffication.dat";
             using var server = ApiServerApp.Start("http://127.0.0.1:0", null);
-            using var online = GameScript.RunningApp(server);
+            using var online = new TestApp(server.ApiBaseUri, server.ContentBaseUri);
             Assert.Equal(90m, online.Resolve<ITarifsService>().GetTariff("beta_racing"));
             Assert.Same(online.Resolve<TarifsService>(), online.Resolve<ITarifsService>());
             Assert.DoesNotContain("beta_racing", File.ReadAllText(file));
             server.Stop();
 
-            using var offline = GameScript.RunningApp(server);
+            using var offline = new TestApp(server.ApiBaseUri, server.ContentBaseUri);
             File.Copy(Path.Combine(online.Folder, file), file);
             Assert.Equal(90m, offline.Resolve<ITarifsService>().GetTariff("beta_racing"));
         }

@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using LauncherCoreLibrary;
 using LauncherCoreLibrary.Entities;
 using LauncherCoreLibrary.Services;
-using Prism.Regions;
 using SeldaBex.Modules.Preparation.ViewModels;
 using SeldaBex.Modules.UserInfo.Services;
 using Xunit;
@@ -42,7 +41,7 @@ namespace SeldaBex.Tests
         {
             using var server = Backend.Start();
             string folder;
-            using (var app = Backend.App(server))
+            using (var app = new TestApp(server.ApiBaseUri, server.ContentBaseUri))
             {
                 folder = app.Folder;
                 var userInfo = app.Resolve<UserInfoService>();
@@ -52,7 +51,7 @@ namespace SeldaBex.Tests
 
                 var run = Prepare(app);
                 Assert.NotEqual(run.CallerThread, run.CompletedThread);
-                Assert.Equal(("Main", "PrepareView"), Assert.Single(((RecordingRegionManager)app.Resolve<IRegionManager>()).Navigations));
+                Assert.Equal(("Main", "PrepareView"), Assert.Single(app.Regions.Navigations));
 
                 var games = app.Resolve<IStoreService>().Games;
                 Assert.Equal(3, games.Count);
@@ -77,7 +76,7 @@ namespace SeldaBex.Tests
             }
 
             server.Stop();
-            using (var app = Backend.App(server, folder))
+            using (var app = new TestApp(server.ApiBaseUri, server.ContentBaseUri, folder))
             {
                 var run = Prepare(app);
                 Assert.Equal(new[] { "Alpha Quest", "Beta Racing", "Gamma Puzzle" }, app.Resolve<IStoreService>().Games.Select(g => g.Title));

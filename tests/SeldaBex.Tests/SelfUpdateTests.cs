@@ -15,7 +15,7 @@ namespace SeldaBex.Tests
         public void DownloadsTheLauncherPackageAndInstallsItKeepingReplacedFilesInOld()
         {
             using var server = Backend.Start();
-            using var app = Backend.App(server);
+            using var app = new TestApp(server.ApiBaseUri, server.ContentBaseUri);
             var info = app.Resolve<IUpdateInfoProvider>();
             var target = Path.Combine(app.Folder, "Launcher");
             Directory.CreateDirectory(target);

@@ -2,9 +2,6 @@ using ApiServer;
 using ApiSeldaBex.Entities.KeyActivationResults.Enums;
 using LauncherCoreLibrary.Services;
 using LauncherCoreLibrary.Services.Wallet;
-using Prism.Regions;
-using SeldaBex.Modules.Api;
-using SeldaBex.Modules.Authorizaton.Services;
 using SeldaBex.Modules.Wallet;
 using SeldaBex.Modules.Wallet.Services;
 using Xunit;
@@ -17,17 +14,12 @@ namespace SeldaBex.Tests
     public class WalletTests
     {
         /// <summary>
-        /// WalletModule also registers WPF views and a view model holding a Dispatcher, which cannot
-        /// load here; these are its service registrations.
+        /// Another start with the values the first one saved.
         /// </summary>
-        private static TestApp Wallet(string apiBaseUri = "http://127.0.0.1:9", TestApp savedFrom = null)
+        private static TestApp NextStart(TestApp savedFrom)
         {
-            var app = new TestApp(apiBaseUri).With(new ApiModule());
-            app.Container.RegisterInstance<IRegionManager>(new RecordingRegionManager());
-            app.Container.RegisterSingleton<IAuthorizationService, AuthorizationService>();
-            app.Container.RegisterSingleton<IWalletService, LocalWalletService>();
-            app.Container.RegisterSingleton<IPaymentKeyActivationService, PaymentKeyActivationService>();
-            foreach (var saved in savedFrom?.Saver.Values ?? new())
+            var app = new TestApp();
+            foreach (var saved in savedFrom.Saver.Values)
                 app.Saver.Values[saved.Key] = saved.Value;
             return app;
         }
@@ -36,7 +28,7 @@ namespace SeldaBex.Tests
         public void WalletKeepsItsBalanceAndKeysAndTheWelcomeKeyAddToIt()
         {
             using var server = ApiServerApp.Start("http://127.0.0.1:0", null);
-            using var app = Wallet(server.ApiBaseUri);
+            using var app = new TestApp(server.ApiBaseUri);
             new WalletModule().OnInitialized(app.Container);
             var wallet = app.Resolve<IWalletService>();
             wallet.ChangeBalance(150);
@@ -62,15 +54,15 @@ namespace SeldaBex.Tests
         [Fact]
         public void WalletOfAnotherDeviceReadsZeroAndOneUnderTheOldIdentifierMovesOver()
         {
-            using var app = Wallet();
+            using var app = new TestApp();
             app.Resolve<IWalletService>().ChangeBalance(150);
 
-            using var other = Wallet(savedFrom: app);
+            using var other = NextStart(app);
             other.Device.Id = "device-2";
             other.Device.OldId = "old-device-2";
             Assert.Equal(0, other.Resolve<IWalletService>().Balance);
 
-            using var upgraded = Wallet(savedFrom: app);
+            using var upgraded = NextStart(app);
             upgraded.Device.Id = "device-new";
             upgraded.Device.OldId = app.Device.Id;
             Assert.Equal(150, upgraded.Resolve<IWalletService>().Balance);
