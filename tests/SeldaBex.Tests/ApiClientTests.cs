@@ -27,8 +27,8 @@ namespace SeldaBex.Tests
                 Assert.True(api.IsInternetAvailable);
 
                 var info = app.Resolve<IUpdateInfoProvider>();
-                Assert.Equal(new System.Version(2, 0, 0, 0), info.Version);
-                Assert.Equal("Launcher/Package/2.0.0.0/launcher.zip", info.PackageLink);
+                Assert.Equal(new System.Version(1, 0, 0, 0), info.Version);
+                Assert.Equal("Launcher/Package/1.0.0.0/launcher.zip", info.PackageLink);
                 Assert.Equal("SeldaBex.exe", info.ExeFileName);
 
                 Assert.Equal(new[] { "alpha_quest", "beta_racing", "gamma_puzzle" }, api.GetGames().Select(g => g.UnicName));

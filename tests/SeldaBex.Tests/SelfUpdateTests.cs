@@ -29,7 +29,7 @@ namespace SeldaBex.Tests
             Assert.Equal(100, downloader.ProgessPercentage);
             new ZipUpdateInstaller().InstallUpdate(package, target);
 
-            var built = Path.Combine(server.DataFolder, "content/Launcher/Package/2.0.0.0");
+            var built = Path.Combine(server.DataFolder, "content/Launcher/Package/1.0.0.0");
             Assert.Equal(File.ReadAllText(Path.Combine(built, "SeldaBex.exe")), File.ReadAllText(Path.Combine(target, "SeldaBex.exe")));
             Assert.True(File.Exists(Path.Combine(target, "version.txt")));
             Assert.Equal("old launcher", File.ReadAllText(Path.Combine(target, "Old", "SeldaBex.exe")));
