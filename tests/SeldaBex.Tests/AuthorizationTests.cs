@@ -33,7 +33,7 @@ namespace SeldaBex.Tests
             using (app)
             {
                 auth.BeginAuthorize();
-                await Until.True(() => app.Regions.Navigations.Count == 1);
+                TestApp.WaitUntil(() => app.Regions.Navigations.Count == 1);
                 Assert.Equal(("Main", "AuthorizationView"), app.Regions.Navigations[0]);
 
                 var vm = app.Resolve<AuthorizationViewModel>();
@@ -41,7 +41,7 @@ namespace SeldaBex.Tests
                 var send = login.SendCodeCommand;
                 login.PhoneNumber = "8 (912) 345-67-89";
                 send.Execute(null);
-                await Until.True(() => vm.CurrentViewModel is ConfirmCodeViewModel);
+                TestApp.WaitUntil(() => vm.CurrentViewModel is ConfirmCodeViewModel);
                 Assert.Equal("device-1", server.LastDeviceInfo.DeviceUnicId);
                 Assert.Equal("Test CPU", server.LastDeviceInfo.CPU);
 
@@ -74,16 +74,16 @@ namespace SeldaBex.Tests
                 var send = login.SendCodeCommand;
                 login.PhoneNumber = "9000000000";
                 send.Execute(null);
-                await Until.True(() => !login.IsBusy);
+                TestApp.WaitUntil(() => !login.IsBusy);
                 Assert.IsType<UnknownPhoneError>(login.Error);
                 Assert.Same(login, vm.CurrentViewModel);
 
                 login.PhoneNumber = "79123456789";
                 send.Execute(null);
-                await Until.True(() => vm.CurrentViewModel is ConfirmCodeViewModel && !login.IsBusy);
+                TestApp.WaitUntil(() => vm.CurrentViewModel is ConfirmCodeViewModel && !login.IsBusy);
                 var confirm = (ConfirmCodeViewModel)vm.CurrentViewModel;
                 confirm.Code = "12-34";
-                await Until.True(() => !confirm.IsBusy);
+                TestApp.WaitUntil(() => !confirm.IsBusy);
                 Assert.IsType<InvalideCodeError>(confirm.Error);
                 Assert.Equal("", confirm.Code);
                 Assert.True(confirm.CanWriteCode);
@@ -92,7 +92,7 @@ namespace SeldaBex.Tests
                 confirm.BackCommand.Execute(null);
                 server.BlockDevice(app.Device.Id);
                 send.Execute(null);
-                await Until.True(() => !login.IsBusy);
+                TestApp.WaitUntil(() => !login.IsBusy);
                 Assert.IsType<DeviceForbiddenError>(login.Error);
                 Assert.True(auth.IsBlocked);
             }
@@ -107,7 +107,7 @@ namespace SeldaBex.Tests
             {
                 app.Saver.Values["token"] = "unknown";
                 auth.BeginAuthorize();
-                await Until.True(() => app.Regions.Navigations.Count == 1);
+                TestApp.WaitUntil(() => app.Regions.Navigations.Count == 1);
                 Assert.False(completed.Task.IsCompleted);
             }
 
@@ -157,22 +157,6 @@ namespace SeldaBex.Tests
             }
             using (var offline = new TestApp())
                 Assert.True(await offline.Resolve<DeviceValidationService>().Validate());
-        }
-    }
-
-    /// <summary>
-    /// Waits for work the view models run on pool threads.
-    /// </summary>
-    internal static class Until
-    {
-        public static async Task True(Func<bool> condition)
-        {
-            var deadline = DateTime.Now.AddSeconds(5);
-            while (!condition())
-            {
-                Assert.True(DateTime.Now < deadline, "timed out");
-                await Task.Delay(20);
-            }
         }
     }
 }

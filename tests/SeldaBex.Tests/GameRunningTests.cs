@@ -60,7 +60,7 @@ namespace SeldaBex.Tests
                 runner.TryRunGame(alpha);
                 Assert.Equal(DialogServiceExtensions.LowBalanceDialog, app.Dialogs.Shown[1]);
                 var args = Path.Combine(alphaFolder, "args.txt");
-                GameScript.WaitUntil(() => File.Exists(args) && File.ReadAllText(args).EndsWith("\n"));
+                TestApp.WaitUntil(() => File.Exists(args) && File.ReadAllText(args).EndsWith("\n"));
                 var settingsFile = Path.Combine(Environment.CurrentDirectory, "AvatarsSelector", "Settings.json");
                 Assert.Equal($"-monitor 2 webcam=cam0 language=en-US unic=alpha_quest settingsFile={settingsFile}\n", File.ReadAllText(args));
 
@@ -120,15 +120,5 @@ namespace SeldaBex.Tests
         /// The runner refuses requests for three seconds after its creation and after each accepted request.
         /// </summary>
         public static void WaitCooldown() => Thread.Sleep(3100);
-
-        public static void WaitUntil(Func<bool> condition, int seconds = 15)
-        {
-            var end = DateTime.Now.AddSeconds(seconds);
-            while (!condition())
-            {
-                Assert.True(DateTime.Now < end, "timed out");
-                Thread.Sleep(50);
-            }
-        }
     }
 }

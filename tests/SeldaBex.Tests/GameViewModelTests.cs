@@ -41,7 +41,7 @@ namespace SeldaBex.Tests
 
             Assert.False(game.IsInstalled);
             game.UpdateCommand.Execute(null);
-            GameScript.WaitUntil(() => game.State == GameState.None);
+            TestApp.WaitUntil(() => game.State == GameState.None);
             Assert.True(game.IsInstalled);
             Assert.False(game.HasUpdate);
             Assert.True(File.Exists(Path.Combine(Helper.GetGameContentFolder(alpha.UnicName), "readme.txt")));
@@ -59,7 +59,7 @@ namespace SeldaBex.Tests
             {
                 GameScript.Stop(alpha);
             }
-            GameScript.WaitUntil(() => game.State == GameState.None);
+            TestApp.WaitUntil(() => game.State == GameState.None);
             Assert.Equal(new[] { GameState.Updating, GameState.None, GameState.StartBegin, GameState.StartProgress, GameState.None }, states);
             Assert.True(game.RunTime > 0);
 

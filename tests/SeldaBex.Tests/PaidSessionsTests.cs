@@ -49,9 +49,9 @@ namespace SeldaBex.Tests
                 }
                 new GameTarifficationModule().OnInitialized(app.Container);
 
-                GameScript.WaitUntil(() => wallet.Balance < 1000);
+                TestApp.WaitUntil(() => wallet.Balance < 1000);
                 GameScript.Stop(alpha);
-                GameScript.WaitUntil(() => { using var db = new SessionsDatabase(); return db.Sessions.Single().IsSended; });
+                TestApp.WaitUntil(() => { using var db = new SessionsDatabase(); return db.Sessions.Single().IsSended; });
             }
             finally
             {

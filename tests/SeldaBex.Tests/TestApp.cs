@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Threading;
 using LauncherCoreLibrary.Services;
 using LauncherCoreLibrary.Services.Impls;
 using LauncherCoreLibrary.Services.SelfUpdating;
@@ -21,6 +22,7 @@ using SeldaBex.Modules.SelfUpdating.Models;
 using SeldaBex.Modules.Statistics.ViewModels;
 using SeldaBex.Modules.Wallet.Services;
 using Unity;
+using Xunit;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -109,6 +111,19 @@ namespace SeldaBex.Tests
         }
 
         public T Resolve<T>() => Container.Resolve<T>();
+
+        /// <summary>
+        /// Waits for work the code does on its own threads.
+        /// </summary>
+        public static void WaitUntil(Func<bool> condition, int seconds = 15)
+        {
+            var end = DateTime.Now.AddSeconds(seconds);
+            while (!condition())
+            {
+                Assert.True(DateTime.Now < end, "timed out");
+                Thread.Sleep(50);
+            }
+        }
 
         public void Dispose()
         {
