@@ -8,7 +8,7 @@ namespace ApiServer
     {
         public static void Main(string[] args)
         {
-            string url = "http://127.0.0.1:5080", data = ApiServerApp.DefaultDataFolder;
+            string url = "http://127.0.0.1:5000", data = ApiServerApp.DefaultDataFolder;
             for (int i = 0; i + 1 < args.Length; i++)
             {
                 if (args[i] == "--urls") url = args[++i];
