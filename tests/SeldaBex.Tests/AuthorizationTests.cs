@@ -28,7 +28,7 @@ namespace SeldaBex.Tests
         [Fact]
         public async Task SignInByPhoneAndCodeSavesTheTokenThatSignsInTheNextStart()
         {
-            using var server = ApiServerApp.Start("http://127.0.0.1:0", null);
+            using var server = Backend.Start();
             var (app, auth, completed) = Start(server.ApiBaseUri);
             using (app)
             {
@@ -65,7 +65,7 @@ namespace SeldaBex.Tests
         [Fact]
         public async Task SignInErrorsShowOnTheirStage()
         {
-            using var server = ApiServerApp.Start("http://127.0.0.1:0", null);
+            using var server = Backend.Start();
             var (app, auth, _) = Start(server.ApiBaseUri);
             using (app)
             {
@@ -101,7 +101,7 @@ namespace SeldaBex.Tests
         [Fact]
         public async Task SavedTokenTheServerRefusesShowsSignInAndOneItCannotCheckIsKept()
         {
-            using var server = ApiServerApp.Start("http://127.0.0.1:0", null);
+            using var server = Backend.Start();
             var (app, auth, completed) = Start(server.ApiBaseUri);
             using (app)
             {
@@ -124,7 +124,7 @@ namespace SeldaBex.Tests
         [Fact]
         public async Task BlockedDeviceScreenShowsTheDevice()
         {
-            using var server = ApiServerApp.Start("http://127.0.0.1:0", null);
+            using var server = Backend.Start();
             var (app, auth, completed) = Start(server.ApiBaseUri);
             using (app)
             {
@@ -147,7 +147,7 @@ namespace SeldaBex.Tests
         [Fact]
         public async Task DeviceValidationAnswersWhatTheServerKnowsAndTrueOffline()
         {
-            using var server = ApiServerApp.Start("http://127.0.0.1:0", null);
+            using var server = Backend.Start();
             using (var app = new TestApp(server.ApiBaseUri))
             {
                 var validation = app.Resolve<DeviceValidationService>();

@@ -25,7 +25,7 @@ namespace SeldaBex.Tests
         [Fact]
         public void RunAsksForPaymentLowBalanceAndClosingThenCountsPlayTime()
         {
-            using var server = ApiServerApp.Start("http://127.0.0.1:0", null);
+            using var server = Backend.Start();
             using var app = new TestApp(server.ApiBaseUri, server.ContentBaseUri);
             var store = app.Resolve<IStoreService>();
             store.Update();

@@ -39,7 +39,7 @@ namespace SeldaBex.Tests
         [Fact]
         public void UserRatingShowsTheUserAndFollowsTheBalance()
         {
-            using var server = ApiServerApp.Start("http://127.0.0.1:0", null);
+            using var server = Backend.Start();
             using var app = new TestApp(server.ApiBaseUri);
             var vm = app.Resolve<UserRatingViewModel>();
             Assert.Equal("Test Player", vm.UserName);

@@ -26,7 +26,7 @@ namespace SeldaBex.Tests
         [Fact]
         public async Task PlayOpensChargesClosesAndUploadsASessionAndStorePingsOpenOne()
         {
-            using var server = ApiServerApp.Start("http://127.0.0.1:0", null);
+            using var server = Backend.Start();
             using var app = new TestApp(server.ApiBaseUri, server.ContentBaseUri);
             var store = app.Resolve<IStoreService>();
             store.Update();
@@ -88,7 +88,7 @@ namespace SeldaBex.Tests
         public void TariffsSavedEncryptedAreReadBackOffline()
         {
             const string file = "SeldaBex.Modules.GameTariffication.dat";
-            using var server = ApiServerApp.Start("http://127.0.0.1:0", null);
+            using var server = Backend.Start();
             using var online = new TestApp(server.ApiBaseUri, server.ContentBaseUri);
             Assert.Equal(90m, online.Resolve<ITarifsService>().GetTariff("beta_racing"));
             Assert.Same(online.Resolve<TarifsService>(), online.Resolve<ITarifsService>());

@@ -27,7 +27,7 @@ namespace SeldaBex.Tests
         [Fact]
         public void WalletKeepsItsBalanceAndKeysAndTheWelcomeKeyAddToIt()
         {
-            using var server = ApiServerApp.Start("http://127.0.0.1:0", null);
+            using var server = Backend.Start();
             using var app = new TestApp(server.ApiBaseUri);
             new WalletModule().OnInitialized(app.Container);
             var wallet = app.Resolve<IWalletService>();
