@@ -31,6 +31,7 @@ namespace SeldaBex.Tests
             store.Update();
             var alpha = store.Games.Single(g => g.UnicName == "alpha_quest");
             var beta = store.Games.Single(g => g.UnicName == "beta_racing");
+            var gamma = store.Games.Single(g => g.UnicName == "gamma_puzzle");
             var settings = app.Resolve<IGameRunSettings>();
             settings.Display = 1;
             settings.Webcam = "cam0";
@@ -39,7 +40,11 @@ namespace SeldaBex.Tests
             wallet.ShowRequested += () => walletShown++;
             var runtime = app.Resolve<IGameRuntimeService>();
             var changed = new TaskCompletionSource<GameRunTimeChangedEventArgs>();
-            runtime.RuntimeChanged += (s, e) => changed.TrySetResult(e);
+            runtime.RuntimeChanged += (s, e) =>
+            {
+                if (e.Game.UnicName == alpha.UnicName)
+                    changed.TrySetResult(e);
+            };
             var runner = app.Resolve<IGameRunnerService>();
             var alphaFolder = GameScript.Write(alpha);
             GameScript.Write(beta);
@@ -67,29 +72,39 @@ namespace SeldaBex.Tests
                 Assert.False(runner.TryRunGame(beta));
                 Assert.Equal(2, app.Dialogs.Shown.Count);
 
+                // Closing the running games, two of them started outside the runner (beta among them):
+                // they are ended, their play time counted, and beta starts anew from the runner.
+                _ = runtime.CalcRunTimeAsync(beta, GameScript.Start(beta));
+                _ = runtime.CalcRunTimeAsync(gamma, GameScript.Start(gamma));
                 GameScript.WaitCooldown();
                 wallet.ChangeBalance(1000);
+                app.Dialogs.Answer = ButtonResult.Yes;
                 Assert.False(runner.TryRunGame(beta));
                 Assert.Equal(DialogServiceExtensions.ClosePreviewsGameDialog, app.Dialogs.Shown.Last());
                 Assert.Equal(3, app.Dialogs.Shown.Count);
 
-                GameScript.Stop(alpha);
                 Assert.True(changed.Task.Wait(10000));
                 Assert.Equal(alpha.UnicName, changed.Task.Result.Game.UnicName);
                 Assert.InRange(changed.Task.Result.Runtime, 12.5, 13);
                 Assert.Equal(changed.Task.Result.Runtime.ToString(), File.ReadAllText(timeFile));
+                var betaArgs = Path.Combine(Helper.GetGameContentFolder(beta.UnicName), "args.txt");
+                TestApp.WaitUntil(() => File.Exists(betaArgs) && File.ReadAllText(betaArgs).Contains("unic=beta_racing"));
+                Assert.Equal(new[] { beta.UnicName }, runtime.RunnedGamesUnicNames);
             }
             finally
             {
                 GameScript.Stop(alpha);
                 GameScript.Stop(beta);
+                GameScript.Stop(gamma);
             }
         }
     }
 
     /// <summary>
     /// A game's executable for the tests: it writes its arguments into args.txt and runs until a
-    /// file "stop" appears beside it.
+    /// file "stop" appears beside it. The launcher finds a game's processes by the executable's
+    /// name without its extension, as Windows names them, so the loop runs in a copy of sh of
+    /// that name, in the same process.
     /// </summary>
     internal static class GameScript
     {
@@ -98,8 +113,11 @@ namespace SeldaBex.Tests
             var folder = Helper.GetGameContentFolder(game.UnicName);
             Directory.CreateDirectory(folder);
             var path = Path.Combine(folder, game.Executable);
-            File.WriteAllText(path, "#!/bin/sh\necho \"$@\" > args.txt\nwhile [ ! -f stop ]; do sleep 0.05; done\n");
-            File.SetUnixFileMode(path, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+            var name = Path.GetFileNameWithoutExtension(game.Executable);
+            File.Copy("/bin/sh", Path.Combine(folder, name), true);
+            File.WriteAllText(path, $"#!/bin/sh\necho \"$@\" > args.txt\nexec ./{name} -c 'while [ ! -f stop ]; do sleep 0.05; done'\n");
+            foreach (var file in new[] { path, Path.Combine(folder, name) })
+                File.SetUnixFileMode(file, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
             return folder;
         }
 

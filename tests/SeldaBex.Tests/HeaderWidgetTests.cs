@@ -29,6 +29,10 @@ namespace SeldaBex.Tests
             Assert.Equal("P", vm.LoginSymbol);
             Assert.Equal(42, vm.CoinsCount);
             Assert.Contains(nameof(vm.LoginSymbol), changed);
+            // As in the app, where the widget is built after the account has come.
+            var later = app.Resolve<AccountViewModel>();
+            Assert.Equal("P", later.LoginSymbol);
+            Assert.Equal(42, later.CoinsCount);
 
             bool? helpVisible = null;
             accounts.HelpIsVisibleChanged += (s, visible) => helpVisible = visible;

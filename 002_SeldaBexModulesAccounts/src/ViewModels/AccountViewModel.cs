@@ -54,7 +54,8 @@ namespace SeldaBex.Modules.Accounts.ViewModels
             accountService.AccountChanged += OnAccountChanged;
 
             if (accountService.Account != null) {
-                SubscribeAccount(accountService.Account);
+                _account = accountService.Account;
+                SubscribeAccount(_account);
             }
         }
 

@@ -6,7 +6,7 @@ namespace SeldaBex.Modules.Downloads.Controls
     {
         public DownloadProgressView()
         {
-            // Loads the XAML markup, which holds only an empty Grid.
+            // Loads the XAML markup: the game's title, a progress bar and the download speed.
             InitializeComponent();
         }
     }

@@ -145,8 +145,8 @@ namespace SeldaBex.Modules.GameRunning.Services
         public void ShutdownRunnedGames()
         {
             // Ends every process that has a tracked game's executable name, not only the processes
-            // this service started.
-            foreach (var rg in _runnedGames)
+            // this service started. A copy is walked: each killed game's exit removes it from the list.
+            foreach (var rg in _runnedGames.ToArray())
             {
                 foreach (var process in Process.GetProcessesByName(Path.GetFileNameWithoutExtension($"{Helper.GetGameContentFolder(rg.UnicName)}/{rg.Executable}")))
                 {

@@ -6,7 +6,7 @@ namespace SeldaBex.Modules.GptExperts.Views
     {
         public GptExpertsView()
         {
-            // Loads the XAML layout, an empty Grid; without this call the control has no content.
+            // Loads the XAML layout, a button bound to OpenExpertsLinkCommand; without this call the control has no content.
             InitializeComponent();
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using ApiSeldaBex.Entities.Configs;
 using LauncherCoreLibrary.Entities;
 using LauncherCoreLibrary.Extensions;
@@ -84,10 +85,20 @@ namespace LauncherCoreLibrary.ViewModels
                 if (e.Game.UnicName == Game.UnicName)
                     RunTime = e.Runtime;
             };
+            // A game can also start after a dialog's answer, once TryRunGame has returned.
+            runtime.GameProcessRunned += (g, p) =>
+            {
+                if (g.UnicName != Game.UnicName)
+                    return;
+                State = GameState.StartProgress;
+                RefreshCommands();
+            };
             runtime.GameProcessExit += (g, p) =>
             {
-                if (g.UnicName == Game.UnicName && State == GameState.StartProgress)
-                    State = GameState.None;
+                if (g.UnicName != Game.UnicName || State != GameState.StartProgress)
+                    return;
+                State = GameState.None;
+                RefreshCommands();
             };
             // The updater announces a procedure before starting it, so its end cannot be missed.
             updater.UpdateBegun += (s, procedure) =>
@@ -107,12 +118,20 @@ namespace LauncherCoreLibrary.ViewModels
             CancelUpdateCommand = new DelegateCommand(() => Procedure?.Cancel());
             ToggleFavoriteCommand = new DelegateCommand(() => _favorites.SetFavorite(Game.UnicName, !IsFavorite));
             RemoveCommand = new DelegateCommand(Remove, () => IsInstalled && State == GameState.None);
+
+            // A card built while its game's update runs (the list is rebuilt on the store's Updated).
+            var queued = updater.UpdatesQueue.FirstOrDefault(x => x.Game.UnicName == Game.UnicName);
+            if (queued != null)
+                Track(queued);
         }
 
         private void Run()
         {
             State = GameState.StartBegin;
-            State = _runner.TryRunGame(Game) ? GameState.StartProgress : GameState.None;
+            if (_runner.TryRunGame(Game))
+                State = GameState.StartProgress;
+            else if (State == GameState.StartBegin)
+                State = GameState.None;
             RefreshCommands();
         }
 
