@@ -4,6 +4,7 @@ using ApiSeldaBex.Entities;
 using ApiSeldaBex.Entities.KeyActivationResults.Enums;
 using LauncherCoreLibrary.Services;
 using LauncherCoreLibrary.Services.SelfUpdating;
+using SeldaBex.Modules.Api.Services;
 using SeldaBex.Modules.GameTariffication.Services;
 using SeldaBex.Modules.UserInfo.Services;
 using Xunit;
@@ -43,8 +44,14 @@ namespace SeldaBex.Tests
                 Assert.Equal(("alpha_quest", 90000L, 15m), (uploaded.GameUnicName, uploaded.GameTime, uploaded.Payded));
                 Assert.Equal(500, server.LastLocalBalance);
 
+                // A cookie is read by its own name; one not set reads null.
+                ((ApiService)api).AddCookie("lang", "en");
+                Assert.Equal("en", api.GetCookie("lang"));
+                Assert.Null(api.GetCookie("j"));
+
                 // The server goes away while the client still holds it reachable: no call throws.
                 server.Stop();
+                Assert.InRange(((ApiService)api).GetServerTime(), System.DateTime.Now.AddMinutes(-1), System.DateTime.Now);
                 Assert.Null(api.GetGames());
                 Assert.Null(api.GetUserInfo());
                 Assert.False(api.UploadSessions(new List<SessionData> { session }, 500));

@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using ApiServer;
 using LauncherCoreLibrary.Services;
@@ -25,6 +27,19 @@ namespace SeldaBex.Tests
             return (app, auth, completed);
         }
 
+        /// <summary>
+        /// The network log's newest file: NetworkService opens it once, under the folder that was
+        /// current then, which is some test app's folder.
+        /// </summary>
+        private static string NetworkLog()
+        {
+            var file = Directory.GetDirectories(Path.GetTempPath(), "seldabex-*")
+                .Select(d => Path.Combine(d, "logs")).Where(Directory.Exists)
+                .SelectMany(d => Directory.GetFiles(d, "network*.log")).OrderBy(File.GetLastWriteTimeUtc).Last();
+            using var reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
+            return reader.ReadToEnd();
+        }
+
         [Fact]
         public async Task SignInByPhoneAndCodeSavesTheTokenThatSignsInTheNextStart()
         {
@@ -49,6 +64,11 @@ namespace SeldaBex.Tests
                 var token = await completed.Task.WaitAsync(TimeSpan.FromSeconds(5));
                 Assert.Contains(token, server.Tokens);
                 Assert.False(auth.IsBlocked);
+                // The code is kept out of the network log.
+                var log = NetworkLog();
+                Assert.Contains("code=***", log);
+                Assert.DoesNotContain("code=6789", log);
+                Assert.DoesNotContain("code = 6789", log);
 
                 var (next, nextAuth, nextCompleted) = Start(server.ApiBaseUri);
                 using (next)
@@ -95,6 +115,18 @@ namespace SeldaBex.Tests
                 TestApp.WaitUntil(() => !login.IsBusy);
                 Assert.IsType<DeviceForbiddenError>(login.Error);
                 Assert.True(auth.IsBlocked);
+            }
+
+            // No answer at all: the server cannot be reached.
+            var (offline, _, _) = Start();
+            using (offline)
+            {
+                var login = (LoginViewModel)offline.Resolve<AuthorizationViewModel>().CurrentViewModel;
+                var send = login.SendCodeCommand;
+                login.PhoneNumber = "9123456789";
+                send.Execute(null);
+                TestApp.WaitUntil(() => !login.IsBusy);
+                Assert.Contains("cannot be reached", login.Error.Message);
             }
         }
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Threading;
 using ApiServer;
 using LauncherCoreLibrary.Services.Wallet;
 using SeldaBex.Modules.Accounts.Models;
@@ -33,6 +34,12 @@ namespace SeldaBex.Tests
             var later = app.Resolve<AccountViewModel>();
             Assert.Equal("P", later.LoginSymbol);
             Assert.Equal(42, later.CoinsCount);
+            // Another account, once the first one's countdown runs: one countdown runs, a coin a second.
+            TestApp.WaitUntil(() => accounts.Account.Balance < 42);
+            var second = new Account("second", 100);
+            accounts.SetAccount(second);
+            Thread.Sleep(3000);
+            Assert.InRange(second.Balance, 96, 99);
 
             bool? helpVisible = null;
             accounts.HelpIsVisibleChanged += (s, visible) => helpVisible = visible;

@@ -37,10 +37,16 @@ namespace SeldaBex.Tests
             app.Resolve<SessionsManager>();
             try
             {
+                using (var db = new SessionsDatabase())
+                {
+                    // A session of a game with no tariff, charged first: the others are still charged.
+                    db.Sessions.Add(new SessionData { GameUnicName = "retired_game", StartedOn = DateTime.Now.AddMinutes(-2).Ticks });
+                    db.SaveChanges();
+                }
                 _ = runtime.CalcRunTimeAsync(alpha, GameScript.Start(alpha));
                 using (var db = new SessionsDatabase())
                 {
-                    var opened = db.Sessions.Single();
+                    var opened = db.Sessions.Single(x => x.GameUnicName == alpha.UnicName);
                     Assert.Equal(alpha.UnicName, opened.GameUnicName);
                     Assert.False(opened.IsClosed);
                     // Started two minutes ago, before the charging loop first sees it: past the free minute.
@@ -51,7 +57,7 @@ namespace SeldaBex.Tests
 
                 TestApp.WaitUntil(() => wallet.Balance < 1000);
                 GameScript.Stop(alpha);
-                TestApp.WaitUntil(() => { using var db = new SessionsDatabase(); return db.Sessions.Single().IsSended; });
+                TestApp.WaitUntil(() => { using var db = new SessionsDatabase(); return db.Sessions.Single(x => x.GameUnicName == alpha.UnicName).IsSended; });
             }
             finally
             {
@@ -60,7 +66,9 @@ namespace SeldaBex.Tests
 
             using (var db = new SessionsDatabase())
             {
-                var session = db.Sessions.Single();
+                var session = db.Sessions.Single(x => x.GameUnicName == alpha.UnicName);
+                db.Sessions.Single(x => x.GameUnicName == "retired_game").IsClosed = true;
+                db.SaveChanges();
                 Assert.True(session.IsClosed);
                 Assert.Equal(1000 - wallet.Balance, session.Payded, 20);
                 Assert.Equal(60m / 3600 * session.GameTime / 1000, session.Payded, 3);
@@ -82,6 +90,8 @@ namespace SeldaBex.Tests
             }
             using (var db = new SessionsDatabase())
                 Assert.Equal(new[] { "gamma_puzzle" }, db.Sessions.Where(x => !x.IsClosed).Select(x => x.GameUnicName).ToArray());
+            // Its pings stopped: the game has quit, and its session is closed.
+            TestApp.WaitUntil(() => { using var db = new SessionsDatabase(); return db.Sessions.All(x => x.IsClosed); }, 40);
         }
 
         [Fact]

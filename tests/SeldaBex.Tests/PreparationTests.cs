@@ -73,6 +73,10 @@ namespace SeldaBex.Tests
                 Assert.Equal(1, Prepare(app, filesOnly: true).Progress.Last().Total);
                 Assert.True(File.Exists(missing));
                 Assert.Equal("cached", File.ReadAllText(kept));
+
+                // A bare file name is written in the current folder.
+                app.Resolve<IRemoteContentService>().DownloadFile(games[0].Poster.Link, "poster.png");
+                Assert.Equal(File.ReadAllBytes(Path.Combine(server.DataFolder, "content", games[0].Poster.Link)), File.ReadAllBytes("poster.png"));
             }
 
             server.Stop();

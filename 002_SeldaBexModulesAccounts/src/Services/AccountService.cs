@@ -38,9 +38,11 @@ namespace SeldaBex.Modules.Accounts.Services
             }
             Account = account;
             AccountChanged?.Invoke(this, Account);
-            // A cancelled token source stays cancelled, so each account gets a new one.
+            // A cancelled token source stays cancelled, so each account gets a new one; its loop
+            // keeps its own token, so the previous loop ends when that one is cancelled.
             _cts = new CancellationTokenSource();
-            Task.Run(Updating);
+            var token = _cts.Token;
+            Task.Run(() => Updating(token));
         }
 
         public void ShowHelp()
@@ -56,10 +58,10 @@ namespace SeldaBex.Modules.Accounts.Services
         /// <summary>
         /// Drops the balance by one each second with no lower bound, so it can go negative.
         /// </summary>
-        void Updating()
+        void Updating(CancellationToken token)
         {
-            while (!_cts.IsCancellationRequested) {
-                Task.Delay(1000).Wait();
+            // Waits a second, or ends at once when the token is cancelled.
+            while (!token.WaitHandle.WaitOne(1000)) {
                 Account.Balance--;
             }
         }

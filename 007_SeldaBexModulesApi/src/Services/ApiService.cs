@@ -233,7 +233,18 @@ namespace SeldaBex.Modules.Api.Services
             }
 
             var request = new RestRequest("/time", Method.Get);
-            var response = _apiRest.Get(request);
+            RestResponse response;
+            try
+            {
+                // The client throws on any failed answer, such as a server gone inside the 10 s
+                // reachability window.
+                response = _apiRest.Get(request);
+            }
+            catch (Exception ex)
+            {
+                Log.Warning(ex, "Failed to get server time. Returning local time.");
+                return DateTime.Now;
+            }
             if (response == null || !response.IsSuccessful)
             {
                 Log.Warning("Failed to get server time. Returning local time.");
@@ -351,8 +362,8 @@ namespace SeldaBex.Modules.Api.Services
                 Log.Information("Internet is NOT available. Skipping Execute.");
                 return null;
             }
-            // Always sent as GET, whatever method the request itself carries.
-            return SavedHttpRequest(_apiRest, Method.Get, request, "Executing manual RestRequest", 1);
+            // Sent with the method the request itself carries.
+            return SavedHttpRequest(_apiRest, request.Method, request, "Executing manual RestRequest", 1);
         }
 
         public AuthResponse? SendAuthGet(string resource, params QueryParameter[] queryParams)
@@ -376,8 +387,9 @@ namespace SeldaBex.Modules.Api.Services
                     return null;
                 return JsonConvert.DeserializeObject<AuthResponse>(response.Content);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Log.Error(ex, "Auth request failed ({Resource}).", resource);
                 return null;
             }
         }
@@ -402,18 +414,18 @@ namespace SeldaBex.Modules.Api.Services
                     return null;
                 return JsonConvert.DeserializeObject<AuthResponse>(response.Content);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Log.Error(ex, "Auth request failed ({Resource}).", resource);
                 return null;
             }
         }
 
         public string GetCookie(string name)
         {
-            // Always reads cookie "j", whatever name is passed; the indexer gives null when the
-            // cookie is absent, which throws on Value.
-            var cookies = _cookiesContainer.GetCookies(_apiRest.Options.BaseUrl)[ "j"];
-            return cookies.Value;
+            // Null when the cookie is absent.
+            var cookies = _cookiesContainer.GetCookies(_apiRest.Options.BaseUrl)[name];
+            return cookies?.Value;
         }
 
         public List<TarifInfo> GetTarifs()

@@ -6,15 +6,23 @@ using System.Linq;
 using System.Net;
 using Formatting = Newtonsoft.Json.Formatting;
 using JsonConvert = Newtonsoft.Json.JsonConvert;
+using JsonException = Newtonsoft.Json.JsonException;
 
 namespace SeldaBex.Modules.Api.Services
 {
     /// <summary>
-    /// Base for HTTP calls with recursive retry and full request/response logging to a separate
-    /// network log.
+    /// Base for HTTP calls with recursive retry and request/response logging to a separate network
+    /// log, with secret values masked.
     /// </summary>
     public abstract class NetworkService
     {
+        /// <summary>
+        /// Parameters whose name holds one of these (authorization headers, tokens, keys, codes) are
+        /// logged masked.
+        /// </summary>
+        private static readonly string[] SecretNames = { "authorization", "token", "key", "code", "secret", "password" };
+        private const string Masked = "***";
+
         /// <summary>
         /// Separate from the global Log: every line goes to logs/network.log, one file per day,
         /// kept 31 days, each capped at 1 GB.
@@ -60,18 +68,18 @@ namespace SeldaBex.Modules.Api.Services
 
                 return response;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 if (attempts < maxAttempts)
                 {
-                    Log.Information("Failed request ({comment}) ({attempts}). Repeat.", comment, attempts);
+                    Log.Information(ex, "Failed request ({comment}) ({attempts}). Repeat.", comment, attempts);
                     // The same request object is sent again, so its parameters and body are reused
                     // as they are.
                     return SavedHttpRequest(client, method, request, comment, maxAttempts, attempts + 1);
                 }
                 else
                 {
-                    Log.Information("Failed request ({comment}) ({attempts}). Return null.", comment, attempts);
+                    Log.Information(ex, "Failed request ({comment}) ({attempts}). Return null.", comment, attempts);
                     return null;
                 }
             }
@@ -112,20 +120,25 @@ namespace SeldaBex.Modules.Api.Services
                             throw new Exception($"Request failed with status {response?.StatusCode}. Content: {response?.Content}");
                     }
                 }
-                // A response that arrives but cannot be deserialized also throws into the catch,
-                // so it is retried as well.
+                // A response that arrives but cannot be deserialized is not sent again: the same
+                // answer would come back.
                 return JsonConvert.DeserializeObject<T>(response.Content);
             }
-            catch (Exception)
+            catch (JsonException ex)
+            {
+                Log.Error(ex, "Failed request ({comment}) ({attempts}): the answer cannot be read. Return default(T).", comment, attempts);
+                return default(T);
+            }
+            catch (Exception ex)
             {
                 if (attempts < maxAttempts)
                 {
-                    Log.Information("Failed request ({comment}) ({attempts}). Repeat.", comment, attempts);
+                    Log.Information(ex, "Failed request ({comment}) ({attempts}). Repeat.", comment, attempts);
                     return SavedJsonHttpRequest<T>(client, method, request, comment, maxAttempts, attempts + 1);
                 }
                 else
                 {
-                    Log.Information("Failed request ({comment}) ({attempts}). Return default(T).", comment, attempts);
+                    Log.Information(ex, "Failed request ({comment}) ({attempts}). Return default(T).", comment, attempts);
                     return default(T);
                 }
             }
@@ -133,13 +146,12 @@ namespace SeldaBex.Modules.Api.Services
 
         private void LogRequest(RestClient client, Method method, RestRequest request, string comment, int attempts)
         {
-            // Full URL and body are logged verbatim, including any key or token values they
-            // contain.
+            // The URL's query and the parameters are logged with their secret values masked.
             var fullUri = client.BuildUri(request);
             NetworkLogger.Information("--- REQUEST START ({Comment}) ---", comment);
             NetworkLogger.Information("Attempt: {Attempts}", attempts);
             NetworkLogger.Information("Method: {Method}", method);
-            NetworkLogger.Information("URL: {Url}", fullUri);
+            NetworkLogger.Information("URL: {Url}", MaskQuery(fullUri));
 
             var bodyParam = request.Parameters.FirstOrDefault(p => p.Type == ParameterType.RequestBody);
             if (bodyParam != null)
@@ -152,9 +164,21 @@ namespace SeldaBex.Modules.Api.Services
             {
                 foreach (var param in otherParams)
                 {
-                    NetworkLogger.Information("Param ({Type}): {Name} = {Value}", param.Type, param.Name, param.Value);
+                    NetworkLogger.Information("Param ({Type}): {Name} = {Value}", param.Type, param.Name, IsSecret(param.Name) ? Masked : param.Value);
                 }
             }
+        }
+
+        private static bool IsSecret(string name) =>
+            name != null && SecretNames.Any(s => name.Contains(s, StringComparison.OrdinalIgnoreCase));
+
+        private static string MaskQuery(Uri uri)
+        {
+            if (string.IsNullOrEmpty(uri.Query))
+                return uri.ToString();
+            var pairs = uri.Query.TrimStart('?').Split('&')
+                .Select(p => IsSecret(Uri.UnescapeDataString(p.Split('=')[0])) ? p.Split('=')[0] + "=" + Masked : p);
+            return uri.GetLeftPart(UriPartial.Path) + "?" + string.Join("&", pairs);
         }
 
         private void LogResponse(RestResponse response)

@@ -88,8 +88,9 @@ namespace SeldaBex.Modules.Api.Services
             {
                 using (var downloadService = new DownloadService(_downloadConfiguration))
                 {
-                    // Cancelling the token stops the transfer started below.
-                    token.Register(() => downloadService.CancelAsync());
+                    // Cancelling the token stops the transfer started below; the registration ends
+                    // with this download, so a long-lived token does not gather them.
+                    using var cancelRegistration = token.Register(() => downloadService.CancelAsync());
 
                     downloadService.DownloadProgressChanged += (s, e) =>
                     {
@@ -151,8 +152,9 @@ namespace SeldaBex.Modules.Api.Services
         private static void WriteToFile(string filePath, byte[] content)
         {
             var directory = Path.GetDirectoryName(filePath);
-            // Creates missing parent folders so the write cannot fail on an absent path.
-            if (!Directory.Exists(directory))
+            // Creates missing parent folders so the write cannot fail on an absent path; a bare file
+            // name goes to the current folder.
+            if (!string.IsNullOrEmpty(directory) && !Directory.Exists(directory))
             {
                 Directory.CreateDirectory(directory);
             }

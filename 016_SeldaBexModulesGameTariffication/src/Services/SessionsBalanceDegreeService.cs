@@ -2,7 +2,9 @@ using ApiSeldaBex.Entities;
 using LauncherCoreLibrary.Attributes;
 using LauncherCoreLibrary.Services.InternalTime;
 using LauncherCoreLibrary.Services.Wallet;
+using Serilog;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -43,14 +45,22 @@ namespace SeldaBex.Modules.GameTariffication.Services
                     {
                         if (new DateTime(session.StartedOn) + _freeTime < time)
                         {
-                            Payment(session, time);
+                            try
+                            {
+                                Payment(session, time);
+                            }
+                            catch (KeyNotFoundException ex)
+                            {
+                                // A game with no tariff is not charged; the other sessions still are.
+                                Log.Warning(ex, "Paymenting: no tariff for {Game}.", session.GameUnicName);
+                            }
                         }
                     }
                     _sessionsDatabase.SaveChanges();
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-
+                    Log.Error(ex, "Paymenting failed.");
                 }
             }
         }

@@ -5,8 +5,12 @@ using LauncherCoreLibrary.Entities;
 using LauncherCoreLibrary.Services;
 using LauncherCoreLibrary.Services.GameNotifiesServer;
 using LauncherCoreLibrary.Services.InternalTime;
+using Serilog;
+using System;
+using System.Collections.Concurrent;
 using System.Linq;
 using System.Security.Policy;
+using System.Threading.Tasks;
 
 namespace SeldaBex.Modules.GameTariffication.Services
 {
@@ -20,6 +24,12 @@ namespace SeldaBex.Modules.GameTariffication.Services
         private readonly UploadSessionsService _uploadSessionsService;
 
         private GameV2 _lastPingGame;
+
+        /// <summary>
+        /// A game known only by its pings has quit once they stop for this long.
+        /// </summary>
+        private static readonly TimeSpan PingSessionTimeout = TimeSpan.FromSeconds(30);
+        private readonly ConcurrentDictionary<string, DateTime> _lastPings = new ConcurrentDictionary<string, DateTime>();
 
         [InjectionConstructor]
         public SessionsManager(SessionsDatabase sessionsDatabase,
@@ -40,6 +50,7 @@ namespace SeldaBex.Modules.GameTariffication.Services
             _gameRuntimeService.GameProcessRunned += (g, p) => StartNewSession(g.UnicName, g.Title);
             _gameRuntimeService.GameProcessExit += (g, p) => CloseSession(g.UnicName);
             _gameNotifiesServer.GamePing += OnGamePing;
+            Task.Run(ClosingPingSessions);
         }
 
         private void CloseOldsAndStartNews(IGameRuntimeService gameRuntimeService)
@@ -63,10 +74,40 @@ namespace SeldaBex.Modules.GameTariffication.Services
             if (_gameRuntimeService.RunnedGames.Any(x => x == game))
                 return;
 
+            _lastPings[game.UnicName] = _time.FixedNow;
             if (_lastPingGame != game)
             {
                 StartNewSession(args.UnicName, game.Title);
                 _lastPingGame = game;
+            }
+        }
+
+        /// <summary>
+        /// Closes the session of each game whose pings have stopped, unless the runtime service
+        /// tracks its process: that one is closed when the process exits.
+        /// </summary>
+        private void ClosingPingSessions()
+        {
+            while (true)
+            {
+                Task.Delay(1000).Wait();
+                try
+                {
+                    foreach (var ping in _lastPings.Where(x => _time.FixedNow - x.Value > PingSessionTimeout).ToList())
+                    {
+                        if (!_gameRuntimeService.RunnedGamesUnicNames.Contains(ping.Key)
+                            && _sessionsDatabase.Sessions.Any(x => x.IsClosed == false && x.GameUnicName == ping.Key))
+                            CloseSession(ping.Key);
+                        // Forgotten last, so a ping that comes meanwhile starts a new session.
+                        _lastPings.TryRemove(ping.Key, out _);
+                        if (_lastPingGame?.UnicName == ping.Key)
+                            _lastPingGame = null;
+                    }
+                }
+                catch (Exception ex)
+                {
+                    Log.Error(ex, "Closing the sessions of games that stopped pinging failed.");
+                }
             }
         }
 

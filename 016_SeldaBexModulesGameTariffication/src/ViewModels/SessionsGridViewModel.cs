@@ -74,8 +74,13 @@ namespace SeldaBex.Modules.GameTariffication.ViewModels
                         if(session.IsClosed == false)
                         {
                             var sessionInDb = db.Find<SessionData>(session.Id);
-                            int index = Sessions.IndexOf(session);
-                            _dispatcher.BeginInvoke(() => Sessions[index] = new SessionDataVM(sessionInDb, _userInfoService.RegionDiscont, _userInfoService.Rating));
+                            // The row is found when the update runs: a list rebuild queued before it
+                            // may have moved it.
+                            _dispatcher.BeginInvoke(() =>
+                            {
+                                int index = Sessions.ToList().FindIndex(x => x.Id == session.Id);
+                                Sessions[index] = new SessionDataVM(sessionInDb, _userInfoService.RegionDiscont, _userInfoService.Rating);
+                            });
                         }
                     }
                     RaisePropertyChanged(nameof(Sessions));
@@ -86,7 +91,8 @@ namespace SeldaBex.Modules.GameTariffication.ViewModels
         private void UpdateList(SessionsDatabase db)
         {
             var newItems = db.Sessions.OrderByDescending(x => x.StartedOn).Where(x => x.StartedOn > _lastDate.Ticks).ToList();
-            _lastDate = Sessions.OrderByDescending(x => x.StartedOnDateTime).FirstOrDefault()?.StartedOnDateTime ?? new DateTime();
+            // With no sessions listed yet the cutoff stays where it was.
+            _lastDate = Sessions.OrderByDescending(x => x.StartedOnDateTime).FirstOrDefault()?.StartedOnDateTime ?? _lastDate;
 
             _dispatcher.BeginInvoke(() =>
             {

@@ -153,8 +153,7 @@ namespace SeldaBex.Modules.Authorizaton.ViewModels.Stages
         }
 
         /// <summary>
-        /// Error types not listed here leave Error unchanged, so a previous message, or none, stays
-        /// on screen.
+        /// Error types not listed here show a general message.
         /// </summary>
         private void SetError(AuthResponse response)
         {
@@ -174,6 +173,9 @@ namespace SeldaBex.Modules.Authorizaton.ViewModels.Stages
                     break;
                 case AuthErrorType.DeviceAlreadyRegistered:
                     Error = new DeviceForbiddenError();
+                    break;
+                default:
+                    Error = new Error("Device confirmation failed.");
                     break;
             }
         }

@@ -134,8 +134,7 @@ namespace SeldaBex.Modules.Authorizaton.ViewModels.Stages
                 AuthResponse authResponse = await Task.Run(() => _authService.Login(phone));
                 if (authResponse == null ||! authResponse.Success)
                 {
-                    // A null response is reported as ServerUnavailableError, and SetError has no
-                    // case for that type, so no message is shown.
+                    // A null response is reported as ServerUnavailableError.
                     SetError(authResponse ?? new AuthResponse(AuthErrorType.ServerUnavailableError));
                     return;
                 }
@@ -193,6 +192,9 @@ namespace SeldaBex.Modules.Authorizaton.ViewModels.Stages
                     break;
                 case AuthErrorType.DeviceAlreadyRegistered:
                     Error = new DeviceForbiddenError();
+                    break;
+                case AuthErrorType.ServerUnavailableError:
+                    Error = new Error("The server cannot be reached. Try again later.");
                     break;
             }
         }
