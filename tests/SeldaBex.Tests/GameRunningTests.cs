@@ -34,7 +34,7 @@ namespace SeldaBex.Tests
             var gamma = store.Games.Single(g => g.UnicName == "gamma_puzzle");
             var settings = app.Resolve<IGameRunSettings>();
             settings.Display = 1;
-            settings.Webcam = "cam0";
+            settings.Webcam = "USB cam 0";
             var wallet = app.Resolve<IWalletService>();
             var walletShown = 0;
             wallet.ShowRequested += () => walletShown++;
@@ -67,7 +67,7 @@ namespace SeldaBex.Tests
                 var args = Path.Combine(alphaFolder, "args.txt");
                 TestApp.WaitUntil(() => File.Exists(args) && File.ReadAllText(args).EndsWith("\n"));
                 var settingsFile = Path.Combine(Environment.CurrentDirectory, "AvatarsSelector", "Settings.json");
-                Assert.Equal($"-monitor 2 webcam=cam0 language=en-US unic=alpha_quest settingsFile={settingsFile}\n", File.ReadAllText(args));
+                Assert.Equal($"-monitor\n2\nwebcam=USB cam 0\nlanguage=en-US\nunic=alpha_quest\nsettingsFile={settingsFile}\n", File.ReadAllText(args));
 
                 Assert.False(runner.TryRunGame(beta));
                 Assert.Equal(2, app.Dialogs.Shown.Count);
@@ -101,10 +101,10 @@ namespace SeldaBex.Tests
     }
 
     /// <summary>
-    /// A game's executable for the tests: it writes its arguments into args.txt and runs until a
-    /// file "stop" appears beside it. The launcher finds a game's processes by the executable's
-    /// name without its extension, as Windows names them, so the loop runs in a copy of sh of
-    /// that name, in the same process.
+    /// A game's executable for the tests: it writes its arguments, one a line, into args.txt and
+    /// runs until a file "stop" appears beside it. The launcher finds a game's processes by the
+    /// executable's name without its extension, as Windows names them, so the loop runs in a copy
+    /// of sh of that name, in the same process.
     /// </summary>
     internal static class GameScript
     {
@@ -115,7 +115,7 @@ namespace SeldaBex.Tests
             var path = Path.Combine(folder, game.Executable);
             var name = Path.GetFileNameWithoutExtension(game.Executable);
             File.Copy("/bin/sh", Path.Combine(folder, name), true);
-            File.WriteAllText(path, $"#!/bin/sh\necho \"$@\" > args.txt\nexec ./{name} -c 'while [ ! -f stop ]; do sleep 0.05; done'\n");
+            File.WriteAllText(path, $"#!/bin/sh\nprintf '%s\\n' \"$@\" > args.txt\nexec ./{name} -c 'while [ ! -f stop ]; do sleep 0.05; done'\n");
             foreach (var file in new[] { path, Path.Combine(folder, name) })
                 File.SetUnixFileMode(file, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
             return folder;

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using LauncherCoreLibrary.Services.SelfUpdating;
 using SeldaBex.Modules.SelfUpdating.Models;
@@ -35,6 +36,25 @@ namespace SeldaBex.Tests
             Assert.Equal("old launcher", File.ReadAllText(Path.Combine(target, "Old", "SeldaBex.exe")));
             Assert.Equal("mine", File.ReadAllText(Path.Combine(target, "settings.txt")));
             Assert.False(File.Exists(Path.Combine(target, "Old", "version.txt")));
+
+            // A package that cannot be fetched is no finished package.
+            Assert.Throws<AggregateException>(() => downloader.DownloadPackage(server.ContentBaseUri + "/Launcher/Package/9.9.9.9/launcher.zip"));
+            Assert.False(downloader.IsCompleted);
+
+            // An old files folder that cannot be cleared (a file in it that cannot be deleted) stops
+            // the install before any file is moved.
+            var locked = Path.Combine(target, "Old", "locked.txt");
+            File.WriteAllText(locked, "");
+            Process.Start("chattr", new[] { "+i", locked }).WaitForExit();
+            try
+            {
+                Assert.Throws<IOException>(() => new ZipUpdateInstaller().InstallUpdate(package, target));
+                Assert.Equal(File.ReadAllText(Path.Combine(built, "SeldaBex.exe")), File.ReadAllText(Path.Combine(target, "SeldaBex.exe")));
+            }
+            finally
+            {
+                Process.Start("chattr", new[] { "-i", locked }).WaitForExit();
+            }
         }
     }
 }

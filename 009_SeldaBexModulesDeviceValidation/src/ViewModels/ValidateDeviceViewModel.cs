@@ -80,8 +80,9 @@ public class ValidateDeviceViewModel : BindableBase, IProcessViewModel, INavigat
             return;
         }
 
-        _deviceValidationService.Validate().ContinueWith(task => ShowResult(task.Result));
+        // Set first: a validation already done runs its continuation at once, and that clears it.
         InProgress = true;
+        _deviceValidationService.Validate().ContinueWith(task => ShowResult(task.Result));
     }
 
     private string GetDeviceInfo()

@@ -26,6 +26,11 @@ namespace SeldaBex.Modules.GameNotifies.Services
         private readonly IEncriptionService _encryptionService;
 
         private bool _hasPong;
+        /// <summary>
+        /// Pings come on the server's threads while the launcher sets the next pong: the pong is set,
+        /// and checked and taken, under this lock.
+        /// </summary>
+        private readonly object _pongLock = new object();
 
         public GameNotifiesWebServer(IEncriptionService encryptionService)
         {
@@ -47,17 +52,23 @@ namespace SeldaBex.Modules.GameNotifies.Services
 
         public void SetNextPong(GameV2 game, PongResponse pong)
         {
-            _nextPongGame = game;
-            _nextPong = pong;
-            _hasPong = true;
+            lock (_pongLock)
+            {
+                _nextPongGame = game;
+                _nextPong = pong;
+                _hasPong = true;
+            }
             Log.Information("Next pong setted. Pong: {pongCommand}", pong.ServerCommand);
         }
 
         public void SetNextPong(PongResponse pong)
         {
-            _nextPongGame = null;
-            _nextPong = pong;
-            _hasPong = true;
+            lock (_pongLock)
+            {
+                _nextPongGame = null;
+                _nextPong = pong;
+                _hasPong = true;
+            }
             Log.Information("Next pong setted. Pong: {pong}", pong);
         }
 
@@ -95,10 +106,13 @@ namespace SeldaBex.Modules.GameNotifies.Services
 
                 var response = "Pong";
                 // A pong named for a game waits for that game's ping.
-                if (_hasPong && (_nextPongGame == null || _nextPongGame.UnicName == unicName))
+                lock (_pongLock)
                 {
-                    _hasPong = false;
-                    response = JsonConvert.SerializeObject(_nextPong);
+                    if (_hasPong && (_nextPongGame == null || _nextPongGame.UnicName == unicName))
+                    {
+                        _hasPong = false;
+                        response = JsonConvert.SerializeObject(_nextPong);
+                    }
                 }
 
                 if (isNewVersion)

@@ -180,7 +180,7 @@ namespace SeldaBex.Modules.GameRunning.Services
             return true;
         }
 
-        private string BuildArgs(string unicName)
+        private List<string> BuildArgs(string unicName)
         {
             var folder = Path.Combine(Environment.CurrentDirectory, ConfigurationManager.AppSettings["AvatarsSelectorFolder"]);
             var exe = ConfigurationManager.AppSettings["AvatarsSelectorExeName"];
@@ -189,15 +189,16 @@ namespace SeldaBex.Modules.GameRunning.Services
             var args = new List<string>();
             // The display setting is zero-based, and the game expects a one-based monitor number.
             // Display 0 becomes "-monitor 1".
-            args.Add($"-monitor {_settings.Display + 1}");
-            // Values are not quoted. A webcam name or settings path with spaces is split into
-            // several arguments.
+            args.Add("-monitor");
+            args.Add($"{_settings.Display + 1}");
+            // Each entry is passed as one argument, so a webcam name or settings path with spaces
+            // stays whole.
             args.Add($"webcam={_settings.Webcam}");
             args.Add($"language={_languagesService.Language.Name}");
             args.Add($"unic={unicName}");
             args.Add($"settingsFile={settingsPath}");
 
-            return string.Join(" ", args);
+            return args;
         }
     }
 }

@@ -7,6 +7,7 @@ using LauncherCoreLibrary.Services.InternalTime;
 using Serilog;
 using System;
 using System.Collections.Generic;
+using System.Collections.Immutable;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -20,7 +21,11 @@ namespace SeldaBex.Modules.GameRunning.Services
 
         private readonly IStoreService _store;
         private readonly IInternalTimeService _internalTime;
-        private readonly List<GameV2> _runnedGames = new List<GameV2>();
+        /// <summary>
+        /// Changed on the runner's, the pings' and the exits' threads: each change makes a new list,
+        /// so a reader on another thread walks one that stays as it is.
+        /// </summary>
+        private ImmutableList<GameV2> _runnedGames = ImmutableList<GameV2>.Empty;
         private readonly IGameNotifiesServer _gameNotifiesServer;
 
         public bool HasExecutedGame => _runnedGames.Count > 0;
@@ -111,11 +116,11 @@ namespace SeldaBex.Modules.GameRunning.Services
                 // The wait starts before the game is added to the list, so an exit in between is
                 // not missed.
                 var waitTask = proc.WaitForExitAsync();
-                _runnedGames.Add(game);
+                ImmutableInterlocked.Update(ref _runnedGames, list => list.Add(game));
                 await waitTask;
                 // Remove takes out the first equal entry. If the same game is tracked twice, each
                 // session removes one entry.
-                _runnedGames.Remove(game);
+                ImmutableInterlocked.Update(ref _runnedGames, list => list.Remove(game));
 
                 var span = _internalTime.FixedNow - startTime;
                 var runtime = GetGameRunTime(game);
@@ -138,7 +143,7 @@ namespace SeldaBex.Modules.GameRunning.Services
             catch (Exception e)
             {
                 Log.Error(e, "Error calculating or saving runtime for game {game}", game.UnicName);
-                _runnedGames.Remove(game);
+                ImmutableInterlocked.Update(ref _runnedGames, list => list.Remove(game));
             }
         }
 

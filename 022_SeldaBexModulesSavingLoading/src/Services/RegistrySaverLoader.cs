@@ -16,11 +16,15 @@ namespace SeldaBex.Modules.SavingLoading.Services
             RegistryKey currentKey = _mainkey;
             foreach(var directory in path)
             {
+                var parentKey = currentKey;
                 currentKey = currentKey.OpenSubKey(directory);
+                // Each opened level is closed once the next one is open.
+                if (parentKey != _mainkey) parentKey.Dispose();
                 // If any level is missing, there is nothing stored yet, so reading returns null.
                 if (currentKey == null) return null;
             }
-            return currentKey?.GetValue(propertyKey)?.ToString();
+            using (currentKey)
+                return currentKey?.GetValue(propertyKey)?.ToString();
         }
 
         public void SetKeyValue(string propertyKey, string value)
@@ -29,15 +33,20 @@ namespace SeldaBex.Modules.SavingLoading.Services
             RegistryKey currentKey = _mainkey;
             foreach (var directory in path)
             {
+                var parentKey = currentKey;
                 currentKey = currentKey.CreateSubKey(directory);
+                if (parentKey != _mainkey) parentKey.Dispose();
                 if (currentKey == null) return;
             }
             
             // A null value removes the entry. If the entry is already absent, nothing is thrown.
-            if (value == null)
-                currentKey.DeleteValue(propertyKey, false);
-            else
-                currentKey.SetValue(propertyKey, value);
+            using (currentKey)
+            {
+                if (value == null)
+                    currentKey.DeleteValue(propertyKey, false);
+                else
+                    currentKey.SetValue(propertyKey, value);
+            }
         }
     }
 }

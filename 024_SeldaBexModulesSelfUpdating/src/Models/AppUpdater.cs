@@ -99,8 +99,9 @@ namespace SeldaBex.Modules.SelfUpdating.Models
                 _installer.InstallUpdate(packagePath, _localInfo.Directory);
                 return true;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Log.Error(ex, "Downloading or installing the launcher update failed.");
                 NoUpdates?.Invoke(this, null);
             }
 

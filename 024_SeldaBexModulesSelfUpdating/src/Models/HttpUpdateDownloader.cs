@@ -40,8 +40,16 @@ namespace SeldaBex.Modules.SelfUpdating.Models
             ProgressChanged?.Invoke(sender, e);
         }
 
+        /// <summary>
+        /// A failed or stopped download throws here, on the download's task, so DownloadPackage
+        /// returns no partial file as a finished package.
+        /// </summary>
         private void Ds_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
         {
+            if (e.Error != null)
+                throw e.Error;
+            if (e.Cancelled)
+                throw new OperationCanceledException("The launcher package download was stopped.");
             IsCompleted = true;
         }
     }

@@ -36,9 +36,11 @@ namespace SeldaBex.Modules.SelfUpdating.Models
                     Directory.Delete(oldDir, true);
                     return CreateOldDir(targetDirectory);
                 }
-                catch (System.Exception)
+                catch (System.Exception ex)
                 {
-                    return CreateOldDir(targetDirectory);
+                    // A folder that cannot be cleared (a locked file, no rights) stops the install
+                    // before any file is moved, instead of trying again without end.
+                    throw new IOException($"Cannot clear the old files folder {oldDir}.", ex);
                 }
             }
 

@@ -11,6 +11,7 @@ using LauncherCoreLibrary.Entities.Wallet;
 using Microsoft.Xaml.Behaviors.Core;
 using Prism.Mvvm;
 using Prism.Regions;
+using Serilog;
 using WalletServices = LauncherCoreLibrary.Services.Wallet;
 using System.Windows.Threading;
 
@@ -193,16 +194,28 @@ namespace SeldaBex.Modules.Wallet.ViewModels
 
         private async void Activation()
         {
+            var token = _cts.Token;
             ActivationKeyText = ActivationKeyText.ToUpper();
             string key = ActivationKeyText;
 
-            await Task.Run(() =>
+            try
             {
-                // Call synchronous method to activate balance key
-                ActivateBalanceKey(key);
-            });
+                await Task.Run(() =>
+                {
+                    // Call synchronous method to activate balance key
+                    ActivateBalanceKey(key);
+                });
+            }
+            catch (Exception ex)
+            {
+                Log.Error(ex, "Wallet: key activation failed.");
+                RefillReport = new RefillReport().WithKey(key).WithStatus(RefillReportStatus.RerunFailed);
+            }
 
-            _stateMachine.ChangeState<ResultState>();
+            // A key the server took is credited all the same; the result is shown only if the user
+            // has not gone back or retried meanwhile.
+            if (!token.IsCancellationRequested)
+                _stateMachine.ChangeState<ResultState>();
         }
 
         private void ActivateBalanceKey(string key)
