@@ -14,7 +14,7 @@ using Xunit;
 namespace SeldaBex.Tests
 {
     /// <summary>
-    /// Job 3: sign-in by phone and code; job 4: the blocked-device screen.
+    /// Sign-in by phone and code, and the blocked-device screen.
     /// </summary>
     public class AuthorizationTests
     {

@@ -7,7 +7,7 @@ using Xunit;
 namespace SeldaBex.Tests
 {
     /// <summary>
-    /// Job 8: favourites; job 7: the search string and the genre filter of the games list.
+    /// Favourites, and the search string and the genre filter of the games list.
     /// </summary>
     public class FavoritesAndFilterTests
     {

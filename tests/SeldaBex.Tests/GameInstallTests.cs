@@ -13,7 +13,7 @@ using Xunit;
 namespace SeldaBex.Tests
 {
     /// <summary>
-    /// Job 9: installs queued one after another, listed by the downloads screen; job 11: removal.
+    /// Installs queued one after another, listed by the downloads screen, and their removal.
     /// </summary>
     public class GameInstallTests
     {
@@ -86,7 +86,7 @@ namespace SeldaBex.Tests
             Assert.Equal(new Version(1, 2, 0), store.GetVersion(beta));
             Assert.Null(store.GetVersion(missing));
 
-            // Job 11: removing deletes the files and the version, and tells the store's readers.
+            // Removing deletes the files and the version, and tells the store's readers.
             var updated = 0;
             store.Updated += (s, e) => updated++;
             store.Remove(alpha);

@@ -11,7 +11,7 @@ using Xunit;
 namespace SeldaBex.Tests
 {
     /// <summary>
-    /// Job 12: the ping server that running games call on 127.0.0.1:3253.
+    /// The ping server that running games call on 127.0.0.1:3253.
     /// </summary>
     public class GameNotifiesServerTests
     {

@@ -17,7 +17,7 @@ using Xunit;
 namespace SeldaBex.Tests
 {
     /// <summary>
-    /// Job 10: running a game through GameRunnerService, with the dialogs it asks for and the play
+    /// Running a game through GameRunnerService, with the dialogs it asks for and the play
     /// time GameRuntimeService counts.
     /// </summary>
     public class GameRunningTests

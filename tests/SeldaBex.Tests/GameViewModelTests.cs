@@ -17,7 +17,7 @@ using Xunit;
 namespace SeldaBex.Tests
 {
     /// <summary>
-    /// Job 6: one game of the games list, as GamesViewModel builds it.
+    /// One game of the games list, as GamesViewModel builds it.
     /// </summary>
     public class GameViewModelTests
     {

@@ -11,7 +11,7 @@ using Xunit;
 namespace SeldaBex.Tests
 {
     /// <summary>
-    /// Job 17: the account widget and help; job 18: the user rating.
+    /// The account widget and help, and the user rating.
     /// </summary>
     public class HeaderWidgetTests
     {

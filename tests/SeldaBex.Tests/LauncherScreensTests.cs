@@ -10,8 +10,8 @@ using Xunit;
 namespace SeldaBex.Tests
 {
     /// <summary>
-    /// The launcher screen's navigation (job 19 and the wallet service's requests), job 21 about,
-    /// job 22 game-run settings.
+    /// The launcher screen's navigation (its menu and the wallet service's requests), the about
+    /// screen and the game-run settings.
     /// </summary>
     public class LauncherScreensTests
     {

@@ -18,7 +18,7 @@ using Xunit;
 namespace SeldaBex.Tests
 {
     /// <summary>
-    /// Job 13: paid sessions (record, charge, close, upload, tariffs); job 14: a session's sum on the
+    /// Paid sessions (record, charge, close, upload, tariffs), and a session's sum on the
     /// sessions screen.
     /// </summary>
     public class PaidSessionsTests

@@ -14,7 +14,7 @@ using Xunit;
 namespace SeldaBex.Tests
 {
     /// <summary>
-    /// Job 5: preparation after sign-in fills the store and the image cache, reporting progress.
+    /// Preparation after sign-in fills the store and the image cache, reporting progress.
     /// </summary>
     public class PreparationTests
     {

@@ -8,7 +8,7 @@ using Xunit;
 namespace SeldaBex.Tests
 {
     /// <summary>
-    /// Job 2: the launcher package fetched from the content server and installed over the old files.
+    /// The launcher package fetched from the content server and installed over the old files.
     /// </summary>
     public class SelfUpdateTests
     {

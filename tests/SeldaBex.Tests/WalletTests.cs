@@ -9,7 +9,7 @@ using Xunit;
 namespace SeldaBex.Tests
 {
     /// <summary>
-    /// Job 15: the local wallet, balance keys and the welcome key.
+    /// The local wallet, balance keys and the welcome key.
     /// </summary>
     public class WalletTests
     {
