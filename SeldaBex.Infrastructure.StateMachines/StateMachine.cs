@@ -1,8 +1,3 @@
-#region
-
-
-#endregion
-
 namespace SeldaBex.Infrastructure.StateMachines
 {
   /// <summary>
