@@ -28,7 +28,7 @@ namespace SeldaBex.Modules.Api.Services
         private const int RequestTimeout = 10000; // 10s timeout for normal requests
         private const int RequestTimeoutWhenNoInternet = 2000; // 2s timeout when internet is missing (aggressive fail-fast)
         private readonly RestClient _apiRest;
-        private int _requestTimeout = 10000;
+        private int _requestTimeout = RequestTimeout;
         private LauncherInfo _launcherInfo;
         private readonly CultureInfo _cultureInfo;
         private readonly ISaverLoader _saverLoader;
@@ -424,8 +424,7 @@ namespace SeldaBex.Modules.Api.Services
         public string GetCookie(string name)
         {
             // Null when the cookie is absent.
-            var cookies = _cookiesContainer.GetCookies(_apiRest.Options.BaseUrl)[name];
-            return cookies?.Value;
+            return _cookiesContainer.GetCookies(_apiRest.Options.BaseUrl)[name]?.Value;
         }
 
         public List<TarifInfo> GetTarifs()
