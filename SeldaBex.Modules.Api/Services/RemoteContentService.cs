@@ -76,12 +76,12 @@ namespace SeldaBex.Modules.Api.Services
             WriteToFile(filePath, response.RawBytes);
         }
 
-        public void DownloadGame(GameV2 game, string filename, Action<DownloadProgressChangedEventArgs> progressChangedCallback,
+        public void DownloadGame(GameV2 game, string filePath, Action<DownloadProgressChangedEventArgs> progressChangedCallback,
             CancellationToken token, int attempts = 0)
         {
-            // The game is fetched from a fixed layout under the content base URI; filename is the
+            // The game is fetched from a fixed layout under the content base URI; filePath is the
             // local destination.
-            var filePath =
+            var packageUri =
                 $"{_contentBaseUri}/Launcher/Games/{game.GameFolderName}/Builds/{game.Version}/Game.zip";
 
             try
@@ -118,20 +118,20 @@ namespace SeldaBex.Modules.Api.Services
                     // Blocks the caller until the download finishes; a fault surfaces as an
                     // AggregateException, so it lands in the general catch below rather than the
                     // TaskCanceledException one.
-                    downloadService.DownloadFileTaskAsync(filePath, filename).Wait();
+                    downloadService.DownloadFileTaskAsync(packageUri, filePath).Wait();
                 }
             }
             catch (TaskCanceledException ex)
             {
-                Log.Error(ex, $"Downloading file canceled ({filePath}).");
+                Log.Error(ex, $"Downloading file canceled ({packageUri}).");
                 throw ex;
             }
             catch (Exception ex)
             {
-                Log.Error(ex, $"Downloading file failed ({filePath}). Attempts: {attempts}. Break Downloading.");
+                Log.Error(ex, $"Downloading file failed ({packageUri}). Attempts: {attempts}. Break Downloading.");
                 // The attempts value is only logged; no retry happens here, so callers get a
                 // wrapped exception with the original kept as inner.
-                throw new Exception($"File downloading attempts over. File: {filePath}. Ex: {ex.Message}", ex);
+                throw new Exception($"File downloading attempts over. File: {packageUri}. Ex: {ex.Message}", ex);
             }
         }
 
