@@ -13,8 +13,7 @@ namespace SeldaBex.Modules.Authorizaton
     public partial class AuthorizatonModule : IModule
     {
         /// <summary>
-        /// This field is never assigned in the code shown here, so OnInitialized cannot rely on it
-        /// holding a service.
+        /// This field is never assigned, so OnInitialized cannot rely on it holding a service.
         /// </summary>
         private IPrepareService _prepareService;
 

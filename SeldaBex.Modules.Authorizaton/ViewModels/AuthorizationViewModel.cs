@@ -26,11 +26,11 @@ namespace SeldaBex.Modules.Authorizaton.ViewModels
         /// <summary>
         /// Инициализирует экземпляр класса <see cref="AuthorizationViewModel"/>.
         /// </summary>
-        public AuthorizationViewModel(IAuthorizationService authService, LoginViewModel signInViewModel, ConfirmCodeViewModel signUpViewModel)
+        public AuthorizationViewModel(IAuthorizationService authService, LoginViewModel signInViewModel, ConfirmCodeViewModel confirmCodeViewModel)
         {
             _authService = authService;
             _signInViewModel = signInViewModel;
-            _confirmCodeViewModel = signUpViewModel;
+            _confirmCodeViewModel = confirmCodeViewModel;
             // The phone stage is shown first, and each stage instance is reused, so its field
             // values survive moving back and forth between stages.
             CurrentViewModel = _signInViewModel;
