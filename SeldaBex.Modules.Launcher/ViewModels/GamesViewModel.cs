@@ -38,7 +38,7 @@ namespace SeldaBex.Modules.Launcher.ViewModels
         private GameViewModel _selectedGame;
         private CollectionViewSource _cvs;
 
-        private Modules.Search.ViewModels.SearchViewModel _searchViewModel;
+        private SearchViewModel _searchViewModel;
         private DelegateCommand _unloadedCommand;
 
         public GameViewModel SelectedGame 
@@ -73,7 +73,7 @@ namespace SeldaBex.Modules.Launcher.ViewModels
         public DelegateCommand UnSelectGameCommand => _unSelectGameCommand ??= new DelegateCommand(UnselectGame);
 
         public DelegateCommand LoadedCommand => _loadedCommand ??= new DelegateCommand(Loaded);
-        public Search.ViewModels.SearchViewModel SearchViewModel 
+        public SearchViewModel SearchViewModel 
         { 
             get => _searchViewModel;
             set 
@@ -100,7 +100,7 @@ namespace SeldaBex.Modules.Launcher.ViewModels
             IGameUpdaterService updater, 
             IGameRunnerService runner,
             IGamesFilter gamesFilter,
-            Search.ViewModels.SearchViewModel searchVm,
+            SearchViewModel searchVm,
             IFavoritesService favoritesService,
             IGameRuntimeService gameRuntimeService,
             ITarifsService tarifsService)
