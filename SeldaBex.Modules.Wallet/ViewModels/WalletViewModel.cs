@@ -175,11 +175,11 @@ namespace SeldaBex.Modules.Wallet.ViewModels
             _regionManager.RequestNavigate("LauncherContent", "WalletView");
         }
 
-        private void OnBalanceChanged(decimal obj)
+        private void OnBalanceChanged(decimal balance)
         {
             _dispatcher.BeginInvoke(() =>
             {
-                CoinsCount = (int)Math.Round(obj);
+                CoinsCount = (int)Math.Round(balance);
             });
         }
 
