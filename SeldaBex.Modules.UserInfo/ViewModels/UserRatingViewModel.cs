@@ -47,7 +47,7 @@ public class UserRatingViewModel : BindableBase {
         UpdateView();
     }
 
-    private void _userInfoService_UserInfoGetter(ApiSeldaBex.Entities.Responses.UserInfoResponse obj) { UpdateView(); }
+    private void _userInfoService_UserInfoGetter(ApiSeldaBex.Entities.Responses.UserInfoResponse userInfo) { UpdateView(); }
 
     /// <summary>
     /// Name and rating go through SetProperty, which raises only on change; DeviceId and Balance
