@@ -54,11 +54,11 @@ namespace SeldaBex.Modules.GameRunning.Services
             _gameNotifiesServer.GamePing += OnGamePing;
         }
 
-        private void OnGamePing(GamePingEventArgs obj)
+        private void OnGamePing(GamePingEventArgs args)
         {
             // A ping from an untracked game triggers a scan for game processes that were started
             // outside this service.
-            if(!_runnedGames.Any(x => x.UnicName == obj.UnicName))
+            if(!_runnedGames.Any(x => x.UnicName == args.UnicName))
             {
                 FindRunnedGames();
             }
@@ -151,9 +151,9 @@ namespace SeldaBex.Modules.GameRunning.Services
         {
             // Ends every process that has a tracked game's executable name, not only the processes
             // this service started. A copy is walked: each killed game's exit removes it from the list.
-            foreach (var rg in _runnedGames.ToArray())
+            foreach (var game in _runnedGames.ToArray())
             {
-                foreach (var process in Process.GetProcessesByName(Path.GetFileNameWithoutExtension($"{Helper.GetGameContentFolder(rg.UnicName)}/{rg.Executable}")))
+                foreach (var process in Process.GetProcessesByName(Path.GetFileNameWithoutExtension($"{Helper.GetGameContentFolder(game.UnicName)}/{game.Executable}")))
                 {
                     process.Kill();
                 }
