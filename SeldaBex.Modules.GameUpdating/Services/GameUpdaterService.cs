@@ -52,33 +52,33 @@ namespace SeldaBex.Modules.GameUpdating.Services
 
         private void UpdateProcedure_Canceled(object sender, EventArgs e)
         {
-            var game = (UpdateProcedure)sender;
-            Log.Debug($"Updater: Game ({game.Game.UnicName}) update canceled!");            
-            StartNext(game, e, UpdateType.Canceled);
+            var procedure = (UpdateProcedure)sender;
+            Log.Debug($"Updater: Game ({procedure.Game.UnicName}) update canceled!");            
+            StartNext(procedure, e, UpdateType.Canceled);
         }
 
         private void UpdateProcedure_Failed(object sender, Exception e)
         {
-            var game = (UpdateProcedure)sender;
-            Log.Error(e, $"Updater: Game ({game.Game.UnicName}) update failed!");            
-            StartNext(game, e, UpdateType.Failed);
+            var procedure = (UpdateProcedure)sender;
+            Log.Error(e, $"Updater: Game ({procedure.Game.UnicName}) update failed!");            
+            StartNext(procedure, e, UpdateType.Failed);
         }
 
         private void UpdateProcedure_Completed(object sender, EventArgs e)
         {
-            var game = (UpdateProcedure)sender;
+            var procedure = (UpdateProcedure)sender;
             try
             {
                 // Version.Parse throws on text like "1" or "abc"; the catch keeps the queue moving
                 // even when the version is not recorded.
-                _store.SetVersion(game.Game.UnicName, Version.Parse(game.Game.Version));
-                Log.Debug($"Updater: Game ({game.Game.UnicName}) updated");
+                _store.SetVersion(procedure.Game.UnicName, Version.Parse(procedure.Game.Version));
+                Log.Debug($"Updater: Game ({procedure.Game.UnicName}) updated");
             }
             catch (Exception ex)
             {
                 Log.Error(ex, "Updater: Failed to set version after update.");
             }
-            StartNext(game, e, UpdateType.Completed);
+            StartNext(procedure, e, UpdateType.Completed);
         }
 
         /// <summary>
@@ -87,8 +87,7 @@ namespace SeldaBex.Modules.GameUpdating.Services
         /// </summary>
         private void StartNext(UpdateProcedure current, object args, UpdateType type)
         {
-            UpdateProcedure updater;
-            UpdatesQueue.TryDequeue(out updater);
+            UpdatesQueue.TryDequeue(out _);
 
             // Handlers are detached so a procedure that raises again cannot advance the queue a
             // second time.
@@ -98,9 +97,9 @@ namespace SeldaBex.Modules.GameUpdating.Services
             UpdatesQueueChanged?.Invoke(this, EventArgs.Empty);
             // Peek leaves the next procedure queued until it finishes, so it still counts as
             // already updating in UpdateGame.
-            if (UpdatesQueue.TryPeek(out UpdateProcedure updater2))
+            if (UpdatesQueue.TryPeek(out UpdateProcedure next))
             {
-                updater2.StartAsync();
+                next.StartAsync();
             }
         }
 
