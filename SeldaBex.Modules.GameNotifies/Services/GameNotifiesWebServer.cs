@@ -88,15 +88,15 @@ namespace SeldaBex.Modules.GameNotifies.Services
                 var hasActive = await TryGetQueryParamAsync(ctx, "hasActive", descr: "The request must contain hasActive");
                 if (hasActive == null) return;
 
-                string ap = ctx.Request.RetrieveQueryValue("checkSum");
+                string checkSum = ctx.Request.RetrieveQueryValue("checkSum");
                 string timestamp = ctx.Request.RetrieveQueryValue("ts");
-                bool isNewVersion = !string.IsNullOrEmpty(ap) && !string.IsNullOrEmpty(timestamp);
+                bool isNewVersion = !string.IsNullOrEmpty(checkSum) && !string.IsNullOrEmpty(timestamp);
                 if (isNewVersion)
                 {
-                    if (!await ValidateCheckSum(ctx, ap, unicName, hasActive, timestamp)) return;
+                    if (!await ValidateCheckSum(ctx, checkSum, unicName, hasActive, timestamp)) return;
                 }
 
-                var pingArgs = new GamePingEventArgs(unicName, hasActive == "True" ? true : false);
+                var pingArgs = new GamePingEventArgs(unicName, hasActive == "True");
                 GamePing?.Invoke(pingArgs);
                 if (pingArgs.IsForbidden)
                 {
@@ -135,7 +135,7 @@ namespace SeldaBex.Modules.GameNotifies.Services
 
         private static async Task ResponseWithError(HttpContextBase ctx, HttpStatusCode statusCode, string customErrorMessange = null)
         {
-            ctx.Response.StatusCode = statusCode.GetHashCode();
+            ctx.Response.StatusCode = (int)statusCode;
             await ctx.Response.Send(customErrorMessange ?? statusCode.ToString());
         }
 
