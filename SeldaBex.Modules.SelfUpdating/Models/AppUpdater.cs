@@ -94,8 +94,8 @@ namespace SeldaBex.Modules.SelfUpdating.Models
         {
             try
             {
-                string fpath = string.Join("/", _baseUri, _updateInfo.PackageLink);
-                var packagePath = _downloader.DownloadPackage(fpath);
+                string packageUri = string.Join("/", _baseUri, _updateInfo.PackageLink);
+                var packagePath = _downloader.DownloadPackage(packageUri);
                 _installer.InstallUpdate(packagePath, _localInfo.Directory);
                 return true;
             }

@@ -14,8 +14,8 @@ namespace SeldaBex.Modules.SelfUpdating.Models
 
         private static Version GetInstalledVersion()
         {
-            var fv = FileVersionInfo.GetVersionInfo(Assembly.GetEntryAssembly().Location);
-            return Version.Parse(fv.FileVersion);
+            var versionInfo = FileVersionInfo.GetVersionInfo(Assembly.GetEntryAssembly().Location);
+            return Version.Parse(versionInfo.FileVersion);
         }
 
         private static string GetDirectory()

@@ -24,16 +24,16 @@ namespace SeldaBex.Modules.SelfUpdating.Models
 
             var tempPath = Path.GetTempFileName();
 
-            using (var ds = new DownloadService())
+            using (var downloadService = new DownloadService())
             {
-                ds.DownloadFileCompleted += Ds_DownloadFileCompleted;
-                ds.DownloadProgressChanged += Ds_DownloadProgressChanged;
-                ds.DownloadFileTaskAsync(packageLink, tempPath).Wait();
+                downloadService.DownloadFileCompleted += DownloadService_DownloadFileCompleted;
+                downloadService.DownloadProgressChanged += DownloadService_DownloadProgressChanged;
+                downloadService.DownloadFileTaskAsync(packageLink, tempPath).Wait();
                 return tempPath;
             }
         }
 
-        private void Ds_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
+        private void DownloadService_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
         {
             ProgessPercentage = e.ProgressPercentage;
             Speed = e.AverageBytesPerSecondSpeed;
@@ -44,7 +44,7 @@ namespace SeldaBex.Modules.SelfUpdating.Models
         /// A failed or stopped download throws here, on the download's task, so DownloadPackage
         /// returns no partial file as a finished package.
         /// </summary>
-        private void Ds_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
+        private void DownloadService_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
         {
             if (e.Error != null)
                 throw e.Error;

@@ -10,14 +10,14 @@ namespace SeldaBex.Modules.SelfUpdating.Models
 
         public void InstallUpdate(string packagePath, string targetDirectory)
         {
-            FastZip fz = new FastZip();
+            FastZip fastZip = new FastZip();
 
             var oldDir = CreateOldDir(targetDirectory);
 
-            FastZip.ConfirmOverwriteDelegate confirmOverrideDelegate = 
-                f => ConfirmDelegate(f, oldDir, targetDirectory);
+            FastZip.ConfirmOverwriteDelegate confirmOverwrite = 
+                filePath => ConfirmOverwrite(filePath, oldDir, targetDirectory);
 
-            fz.ExtractZip(packagePath, targetDirectory, FastZip.Overwrite.Prompt, confirmOverrideDelegate, 
+            fastZip.ExtractZip(packagePath, targetDirectory, FastZip.Overwrite.Prompt, confirmOverwrite, 
                 null, null, true, true);
         }
 
@@ -47,9 +47,9 @@ namespace SeldaBex.Modules.SelfUpdating.Models
             return oldDir;
         }
 
-        private static bool ConfirmDelegate(string f, string oldDir, string targetDirectory)
+        private static bool ConfirmOverwrite(string filePath, string oldDir, string targetDirectory)
         {
-            var relative = Path.GetRelativePath(targetDirectory, f);
+            var relative = Path.GetRelativePath(targetDirectory, filePath);
             var dest = Path.Combine(oldDir, relative);
 
             var destDirectory = Path.GetDirectoryName(dest);
@@ -59,7 +59,7 @@ namespace SeldaBex.Modules.SelfUpdating.Models
                 Directory.CreateDirectory(destDirectory);
             }
 
-            File.Move(f, dest);
+            File.Move(filePath, dest);
             return true;
         }
     }
