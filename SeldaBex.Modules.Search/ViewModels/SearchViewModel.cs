@@ -57,23 +57,23 @@ namespace SeldaBex.Modules.Search.ViewModels
                 allGames = allGames.Where(g => g.Title.Contains(SearchString, StringComparison.OrdinalIgnoreCase));
             }
 
-            var dict = new Dictionary<string, int>();
+            var genreCounts = new Dictionary<string, int>();
             foreach (var game in allGames)
             {
                 if (!string.IsNullOrWhiteSpace(game.Genre))
                 {
                     // A genre field like "RPG; Action;" yields "RPG" and "Action"; trimming makes
                     // " Action" and "Action" count as one tag, but case still differs.
-                    var splitted = game.Genre.Split(';', StringSplitOptions.RemoveEmptyEntries).Select(g => g.Trim());
-                    foreach (var genre in splitted)
+                    var genres = game.Genre.Split(';', StringSplitOptions.RemoveEmptyEntries).Select(g => g.Trim());
+                    foreach (var genre in genres)
                     {
-                        if (dict.ContainsKey(genre))
+                        if (genreCounts.ContainsKey(genre))
                         {
-                            dict[genre]++;
+                            genreCounts[genre]++;
                         }
                         else
                         {
-                            dict[genre] = 1;
+                            genreCounts[genre] = 1;
                         }
                     }
                 }
@@ -81,24 +81,24 @@ namespace SeldaBex.Modules.Search.ViewModels
 
             // Genres with equal counts keep no defined order relative to each other, since
             // Dictionary enumeration order is not guaranteed.
-            var tempList = dict.OrderByDescending(kvp => kvp.Value)
-                               .Select(kvp => new GenreTagViewModel(kvp.Key, kvp.Value, _gamesFilter, this))
-                               .ToList();
+            var tags = genreCounts.OrderByDescending(kvp => kvp.Value)
+                                  .Select(kvp => new GenreTagViewModel(kvp.Key, kvp.Value, _gamesFilter, this))
+                                  .ToList();
 
             // The collection is cleared and refilled rather than replaced, so bindings to
             // GenreTags keep the same instance.
             GenreTags.Clear();
-            foreach (var temp in tempList)
+            foreach (var tag in tags)
             {
-                GenreTags.Add(temp);
+                GenreTags.Add(tag);
             }
         }
 
         public void RefreshTags()
         {
-            foreach (var temp in GenreTags)
+            foreach (var tag in GenreTags)
             {
-                temp.UpdateSelection();
+                tag.UpdateSelection();
             }
         }
     }
