@@ -37,13 +37,13 @@ namespace SeldaBex.Modules.GameTariffication.ViewModels
             _dispatcher = dispatcher;
             _lastDate = _internalTimeService.FixedNow - TimeSpan.FromDays(2);
             _userInfoService = userInfoService;
-            _userInfoService.UserInfoGetter += OnUserInfoGetter;
+            _userInfoService.UserInfoLoaded += OnUserInfoLoaded;
 
             LoadSessions();
             Task.Run(ListUpdating);
         }
 
-        private void OnUserInfoGetter(UserInfoResponse response)
+        private void OnUserInfoLoaded(UserInfoResponse response)
         {
 
         }

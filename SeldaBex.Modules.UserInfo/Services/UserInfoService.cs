@@ -17,7 +17,7 @@ public class UserInfoService {
     /// </summary>
     public double Rating => _user?.Rating ?? 1; 
 
-    public event Action<UserInfoResponse> UserInfoGetter;
+    public event Action<UserInfoResponse> UserInfoLoaded;
 
     private readonly IPrepareService _prepareService;
     private readonly IApiService _apiService;
@@ -40,6 +40,6 @@ public class UserInfoService {
 
         _user = _apiService.GetUserInfo();
 
-        UserInfoGetter?.Invoke(_user);
+        UserInfoLoaded?.Invoke(_user);
     }
 }

@@ -39,7 +39,7 @@ public class UserRatingViewModel : BindableBase {
         _deviceInfoService = deviceInfoService;
         _walletService = walletService;
 
-        _userInfoService.UserInfoGetter += _userInfoService_UserInfoGetter;
+        _userInfoService.UserInfoLoaded += _userInfoService_UserInfoLoaded;
         // The balance event args are ignored; any change simply re-reads every displayed value.
         _walletService.BalanceChanged += (e) => { UpdateView(); };
         // Fills the view at once from data the service loaded in its own constructor, before
@@ -47,7 +47,7 @@ public class UserRatingViewModel : BindableBase {
         UpdateView();
     }
 
-    private void _userInfoService_UserInfoGetter(ApiSeldaBex.Entities.Responses.UserInfoResponse userInfo) { UpdateView(); }
+    private void _userInfoService_UserInfoLoaded(ApiSeldaBex.Entities.Responses.UserInfoResponse userInfo) { UpdateView(); }
 
     /// <summary>
     /// Name and rating go through SetProperty, which raises only on change; DeviceId and Balance

@@ -46,7 +46,7 @@ namespace SeldaBex.Tests
                 folder = app.Folder;
                 var userInfo = app.Resolve<UserInfoService>();
                 var userReceived = new ManualResetEventSlim();
-                userInfo.UserInfoGetter += u => userReceived.Set();
+                userInfo.UserInfoLoaded += u => userReceived.Set();
                 var viewModel = app.Resolve<PrepareViewModel>();
 
                 var run = Prepare(app);
