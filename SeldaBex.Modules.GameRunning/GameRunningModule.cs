@@ -23,8 +23,8 @@ namespace SeldaBex.Modules.GameRunning
             containerRegistry.RegisterSingleton<WebCamInfo>();
             containerRegistry.RegisterSingleton<DisplayInfo>();
             containerRegistry.RegisterSingleton<ResolutionInfo>();
-            containerRegistry.RegisterSingleton<IGameRunnerService, SeldaBex.Modules.GameRunning.Services.GameRunnerService>();
-            containerRegistry.RegisterSingleton<IGameRuntimeService, SeldaBex.Modules.GameRunning.Services.GameRuntimeService>();
+            containerRegistry.RegisterSingleton<IGameRunnerService, GameRunnerService>();
+            containerRegistry.RegisterSingleton<IGameRuntimeService, GameRuntimeService>();
 
             // The settings object loads its file once on construction. Every later property write
             // saves the file again.

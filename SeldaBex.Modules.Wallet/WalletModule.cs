@@ -3,8 +3,8 @@ using SeldaBex.Modules.Wallet.Services;
 using LauncherCoreLibrary.Services;
 using Prism.Ioc;
 using Prism.Modularity;
-using WalletServices = LauncherCoreLibrary.Services.Wallet;
-using WalletViewModelNamespace = SeldaBex.Modules.Wallet.ViewModels;
+using LauncherCoreLibrary.Services.Wallet;
+using SeldaBex.Modules.Wallet.ViewModels;
 
 namespace SeldaBex.Modules.Wallet
 {
@@ -18,13 +18,13 @@ namespace SeldaBex.Modules.Wallet
 
         public void RegisterTypes(IContainerRegistry containerRegistry)
         {
-            containerRegistry.RegisterSingleton<WalletServices.IWalletService, LocalWalletService>();
+            containerRegistry.RegisterSingleton<IWalletService, LocalWalletService>();
             containerRegistry.RegisterSingleton<IPaymentKeyActivationService, PaymentKeyActivationService>();
             containerRegistry.RegisterSingleton<IGamesKeyActivationService, GamesKeyActivationService>();
             containerRegistry.RegisterSingleton<RestartService>();
             // One wallet screen, whose back request the launcher view model listens to.
-            containerRegistry.RegisterSingleton<WalletViewModelNamespace.WalletViewModel>();
-            containerRegistry.RegisterForNavigation<Views.WalletView, WalletViewModelNamespace.WalletViewModel>();
+            containerRegistry.RegisterSingleton<WalletViewModel>();
+            containerRegistry.RegisterForNavigation<Views.WalletView, WalletViewModel>();
         }
     }
 }
